@@ -143,7 +143,7 @@ namespace ObtaRex.Repository
         /// </summary>
         public long GetMaxCode()
         {
-            var maxcus = _db.Customer.Max(c => c.Code);
+            var maxcus = _db.Customer.Max(c => (long?)c.Code);
             if (maxcus == null)
                 maxcus = 0;
             return maxcus.Value + 1;

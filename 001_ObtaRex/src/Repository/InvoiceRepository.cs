@@ -125,7 +125,7 @@ namespace ObtaRex.Repository
                                 }).Where(i => status!=-1 ? i.Status==status : true
                                             ).OrderByDescending(i => i.ID);
             // Skip needs the ordering above, and Count ignores skip and take.
-            return Tuple.Create(items.Skip(skip).Take(take), items.Count());
+            return Tuple.Create(items.Skip(skip).Take(take).AsEnumerable(), items.Count());
         }
     /// <summary>
     /// Returns every invoice that has a matching customer, newest ID first. The query runs only

@@ -1,0 +1,38 @@
+namespace ObtaRex.Models
+{
+    /// <summary>
+    /// The state the whole program shares while it runs: the open company's database, the licence
+    /// kind and the tax service connection.
+    /// </summary>
+    public static class AppSetting
+    {
+        /// <summary>
+        /// The name of the open company's database file under Databases, without its extension.
+        /// </summary>
+        public static string DbName { get; set; }
+        /// <summary>
+        /// True when the licence is the demo one.
+        /// </summary>
+        public static bool Demo { get; set; }
+        /// <summary>
+        /// True when StoreState limits the number of invoices.
+        /// </summary>
+        public static bool IsCounter { get; set; }
+        /// <summary>
+        /// The number of invoices allowed; 0 means no limit of its own.
+        /// </summary>
+        public static int Invoice_Count_Plugin { get; set; }
+        /// <summary>
+        /// The Theme setting, "light" by default.
+        /// </summary>
+        public static string AppTheme { get; set; }
+        /// <summary>
+        /// True once a token from the tax service is held.
+        /// </summary>
+        public static bool ConnectToTax { get; set; }
+        /// <summary>
+        /// The token the tax service gave for the current company.
+        /// </summary>
+        public static string TokenTax { get; set; }
+    }
+}
