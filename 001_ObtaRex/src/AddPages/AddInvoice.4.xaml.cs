@@ -1,7 +1,6 @@
 using ObtaRex.Models;
 using ObtaRex.UserControls;
 using ObtaRex.ViewModels;
-using LiveCharts.Wpf;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
@@ -26,7 +25,6 @@ using System.Management;
 using System.Windows.Interop;
 using ObtaRex.Models.Users;
 using Stimulsoft.Report;
-using Stimulsoft.Report.Export;
 
 namespace ObtaRex.AddPages
 {
