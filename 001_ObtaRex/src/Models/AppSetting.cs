@@ -1,3 +1,6 @@
+using System.Windows;
+using System.Windows.Media;
+
 namespace ObtaRex.Models
 {
     /// <summary>
@@ -34,5 +37,17 @@ namespace ObtaRex.Models
         /// The token the tax service gave for the current company.
         /// </summary>
         public static string TokenTax { get; set; }
+
+        /// <summary>
+        /// Applies a theme to the application brushes the main window takes its colours from:
+        /// "dark" gives light text on a dark ground, any other value (the seeded "light") the
+        /// reverse.
+        /// </summary>
+        public static void ChangeTheme(string theme)
+        {
+            bool dark = theme == "dark";
+            Application.Current.Resources["WindowBackgroundBrush"] = new SolidColorBrush(dark ? Color.FromRgb(0x30, 0x30, 0x30) : Colors.White);
+            Application.Current.Resources["WindowForegroundBrush"] = new SolidColorBrush(dark ? Colors.White : Colors.Black);
+        }
     }
 }

@@ -59,6 +59,8 @@ namespace ObtaRex.UtilityPages
             using (var client = new WebClient())
             {
                 prgbarDownload.Value = 0;
+                client.DownloadProgressChanged += Client_DownloadProgressChanged;
+                client.DownloadFileCompleted += Client_DownloadFileCompleted;
                 client.DownloadProgressChanged += (o, q) =>
                 {
                     double x = ((double)q.BytesReceived / (double)q.TotalBytesToReceive) * 100;
