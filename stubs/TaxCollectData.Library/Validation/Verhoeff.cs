@@ -1,0 +1,49 @@
+// Part of the stand-in for the tax administration's client library: the Verhoeff check digit
+// that closes every tax ID (see TaxIdGenerator).
+namespace TaxCollectData.Library.Validation
+{
+    internal static class Verhoeff
+    {
+        // Multiplication table of the dihedral group D5.
+        private static readonly int[,] Multiply =
+        {
+            { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 },
+            { 1, 2, 3, 4, 0, 6, 7, 8, 9, 5 },
+            { 2, 3, 4, 0, 1, 7, 8, 9, 5, 6 },
+            { 3, 4, 0, 1, 2, 8, 9, 5, 6, 7 },
+            { 4, 0, 1, 2, 3, 9, 5, 6, 7, 8 },
+            { 5, 9, 8, 7, 6, 0, 4, 3, 2, 1 },
+            { 6, 5, 9, 8, 7, 1, 0, 4, 3, 2 },
+            { 7, 6, 5, 9, 8, 2, 1, 0, 4, 3 },
+            { 8, 7, 6, 5, 9, 3, 2, 1, 0, 4 },
+            { 9, 8, 7, 6, 5, 4, 3, 2, 1, 0 }
+        };
+
+        // Position-dependent permutations.
+        private static readonly int[,] Permute =
+        {
+            { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 },
+            { 1, 5, 7, 6, 2, 8, 3, 0, 9, 4 },
+            { 5, 8, 0, 3, 7, 9, 6, 1, 4, 2 },
+            { 8, 9, 1, 6, 0, 4, 3, 5, 2, 7 },
+            { 9, 4, 5, 3, 1, 2, 6, 8, 7, 0 },
+            { 4, 2, 8, 6, 5, 7, 3, 9, 0, 1 },
+            { 2, 7, 9, 3, 8, 0, 6, 4, 1, 5 },
+            { 7, 0, 4, 6, 9, 1, 3, 2, 5, 8 }
+        };
+
+        private static readonly int[] Inverse = { 0, 4, 3, 2, 1, 5, 6, 7, 8, 9 };
+
+        /// <summary>The check digit to append to a string of decimal digits.</summary>
+        public static int CheckDigit(string digits)
+        {
+            int c = 0;
+            for (int i = 0; i < digits.Length; i++)
+            {
+                int digit = digits[digits.Length - 1 - i] - '0';
+                c = Multiply[c, Permute[(i + 1) % 8, digit]];
+            }
+            return Inverse[c];
+        }
+    }
+}
