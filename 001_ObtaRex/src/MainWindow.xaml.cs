@@ -56,6 +56,16 @@ namespace ObtaRex
             frmMain.Navigate(new usercontrolCompany());
         }
 
+        private void btnCustomer_Click(object sender, RoutedEventArgs e)
+        {
+            frmMain.Navigate(new usercontrolCustomer());
+        }
+
+        private void btnKala_Click(object sender, RoutedEventArgs e)
+        {
+            frmMain.Navigate(new usercontrolKala());
+        }
+
         private void btnRemote_Click(object sender, RoutedEventArgs e)
         {
             new winSelectRemote { Owner = this, ShowInTaskbar = false }.ShowDialog();

@@ -77,6 +77,7 @@ namespace ObtaRex.AddPages
                         BgColor = selectedColor,
                         CodeShobe=txtCodeShobe.Text.Trim(),
                         ShomareGharardad=txtGharardad.Text.Trim(),
+                        PassportId=txtPassportId.Text.Trim(),
                         Status= int.Parse(cmbStatus.SelectedValue.ToString())
                     };
 

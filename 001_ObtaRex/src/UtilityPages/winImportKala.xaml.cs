@@ -161,10 +161,10 @@ namespace ObtaRex.UtilityPages
                                     KalaName = items[cbxName.SelectedIndex - 1]?.ToString(),
                                     Kind = cbxKind.SelectedIndex != 0 ? int.Parse(Utilities.OneIfEmpty(items[cbxKind.SelectedIndex - 1].ToString())) : 1,
                                     Vahed = cbxVahed.SelectedIndex != 0 ? int.Parse(Utilities.VahedCodeIfEmpty(items[cbxVahed.SelectedIndex - 1].ToString())) : 1627,
-                                    NerkhArzesh = cbxTax.SelectedIndex != 0 ? int.Parse(Utilities.ZeroIfEmpty(items[cbxTax.SelectedIndex - 1].ToString())) : 0,
-                                    NerkhVojooh = cbxNerkhSaierVojooh.SelectedIndex != 0 ? int.Parse(Utilities.ZeroIfEmpty(items[cbxNerkhSaierVojooh.SelectedIndex - 1].ToString())) : 0,
+                                    NerkhArzesh = cbxTax.SelectedIndex != 0 ? double.Parse(Utilities.ZeroIfEmpty(items[cbxTax.SelectedIndex - 1].ToString())) : 0,
+                                    NerkhVojooh = cbxNerkhSaierVojooh.SelectedIndex != 0 ? double.Parse(Utilities.ZeroIfEmpty(items[cbxNerkhSaierVojooh.SelectedIndex - 1].ToString())) : 0,
                                     MozooVojooh = cbxSaierVojooh.SelectedIndex != 0 ? items[cbxSaierVojooh.SelectedIndex - 1]?.ToString() : "",
-                                    NerkhSaierMaliat = cbxNerkhSaierMaliat.SelectedIndex != 0 ? int.Parse(Utilities.ZeroIfEmpty(items[cbxNerkhSaierMaliat.SelectedIndex - 1].ToString())) : 0,
+                                    NerkhSaierMaliat = cbxNerkhSaierMaliat.SelectedIndex != 0 ? double.Parse(Utilities.ZeroIfEmpty(items[cbxNerkhSaierMaliat.SelectedIndex - 1].ToString())) : 0,
                                     MozooSaierMaliat = cbxSaierMaliat.SelectedIndex != 0 ? items[cbxSaierMaliat.SelectedIndex - 1]?.ToString() : "",
                                     Barcode = cbxBarcode.SelectedIndex != 0 ? items[cbxBarcode.SelectedIndex - 1]?.ToString() : "",
                                     Status = 1
