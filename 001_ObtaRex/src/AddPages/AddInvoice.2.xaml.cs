@@ -26,8 +26,6 @@ using TaxCollectData.Library.Dto.Inquiry.Response;
 using TaxCollectData.Library.Dto.Send;
 using TaxCollectData.Library.Dto.Send.ERespose;
 
-using CustomerModel = ObtaRex.Models.Customer;
-
 #endregion
 
 namespace ObtaRex.AddPages

@@ -1,6 +1,5 @@
 using ObtaRex.Models;
 using ObtaRex.ViewModels;
-using Models;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

@@ -1,7 +1,5 @@
 using ObtaRex.Models;
-using ObtaRex.UserControls;
 using ObtaRex.ViewModels;
-using LiveCharts.Wpf;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
@@ -12,9 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Telerik.Windows.Controls;
-using static ObtaRex.Report.Invoice.InvoiceReportModel;
-using ObtaRex.Report.CharidWi;
-using ObtaRex.Report.CharidBar;
 using static ObtaRex.ViewModels.KalaViewModel;
 using TaxCollectData.Library.Dto.Content;
 using TaxCollectData.Library.Dto.Transfer;
@@ -24,7 +19,6 @@ using static ObtaRex.ViewModels.InvoiceViewModel;
 using System.Windows.Media.Effects;
 using System.Management;
 using System.Windows.Interop;
-using ObtaRex.Models.Users;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Export;
 

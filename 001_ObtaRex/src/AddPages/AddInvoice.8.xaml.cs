@@ -1,5 +1,3 @@
-using ObtaRex.EPlusInvoice;
-using ObtaRex.Helper;
 using ObtaRex.Models;
 using ObtaRex.ViewModels;
 using MahApps.Metro.IconPacks;
@@ -14,7 +12,6 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Telerik.Windows.Controls;
-using winMessageDialog = ObtaRex.Models.winMessageDialog;
 using ComboBox = System.Windows.Controls.ComboBox;
 
 
