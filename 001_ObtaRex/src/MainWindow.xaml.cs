@@ -66,6 +66,16 @@ namespace ObtaRex
             frmMain.Navigate(new usercontrolKala());
         }
 
+        private void btnInvoice_Click(object sender, RoutedEventArgs e)
+        {
+            frmMain.Navigate(new usercontrolInvoice());
+        }
+
+        private void btnNotifications_Click(object sender, RoutedEventArgs e)
+        {
+            new winAlarmNotifications { Owner = this, ShowInTaskbar = false }.ShowDialog();
+        }
+
         private void btnRemote_Click(object sender, RoutedEventArgs e)
         {
             new winSelectRemote { Owner = this, ShowInTaskbar = false }.ShowDialog();

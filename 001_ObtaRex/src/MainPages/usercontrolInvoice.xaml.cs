@@ -1397,7 +1397,7 @@ namespace ObtaRex.MainPages
                 btnAddFilter.Background = Brushes.Transparent;
             }
             // The list is reloaded only when the filter window closes with a true result.
-            if ((bool)win.DialogResult)
+            if (win.DialogResult == true)
             {
                 ApplyFilter();
             }

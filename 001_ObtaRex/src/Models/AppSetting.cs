@@ -1,5 +1,8 @@
+using System;
 using System.Windows;
 using System.Windows.Media;
+using TaxCollectData.Library.Business;
+using TaxCollectData.Library.Dto.Request;
 
 namespace ObtaRex.Models
 {
@@ -48,6 +51,37 @@ namespace ObtaRex.Models
             bool dark = theme == "dark";
             Application.Current.Resources["WindowBackgroundBrush"] = new SolidColorBrush(dark ? Color.FromRgb(0x30, 0x30, 0x30) : Colors.White);
             Application.Current.Resources["WindowForegroundBrush"] = new SolidColorBrush(dark ? Colors.White : Colors.Black);
+        }
+
+        /// <summary>
+        /// Asks the tax service for a token for the current company: the Maindb company whose
+        /// DbName is DbName, with its memory ID (IdTax) and private key, at the address, API version
+        /// and client type of the tax_* settings. Sets TokenTax and ConnectToTax and returns whether
+        /// a token came back; any failure leaves the program without one.
+        /// </summary>
+        public static bool RequestTheToken()
+        {
+            try
+            {
+                var request = new TokenRequest();
+                using (var unit = new UnitOfWork("Maindb"))
+                {
+                    CompanyModel company = unit.CompanyRepository.GetByDbName(DbName);
+                    request.MemoryId = company.IdTax;
+                    request.PrivateKey = company.PvKey;
+                    request.BaseUrl = unit.ApplicationSettingRepository.GetByKey("tax_baseurl").Value;
+                    request.ApiVersion = unit.ApplicationSettingRepository.GetByKey("tax_apiversion").Value;
+                    request.ClientType = unit.ApplicationSettingRepository.GetByKey("tax_clienttype").Value;
+                }
+                TokenTax = TaxApiService.Instance.TaxApis.RequestToken(request).Token;
+                ConnectToTax = TokenTax != null;
+            }
+            catch (Exception)
+            {
+                TokenTax = null;
+                ConnectToTax = false;
+            }
+            return ConnectToTax;
         }
     }
 }

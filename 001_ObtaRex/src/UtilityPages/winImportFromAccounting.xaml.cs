@@ -1160,10 +1160,9 @@ namespace ObtaRex.UtilityPages
                     if (cTarikhPardakht != null)
                     {
                         cTarikhPardakht = Utilities.DateFormated(cTarikhPardakht.ToString());
-                        // The cast requires DateFormated to return a DateTime at runtime. Any
-                        // other type throws here, and the catch below reports it as a payment
-                        // error.
-                        UnixConvertDatePermanent = new DateTimeOffset((DateTime)cTarikhPardakht).ToUnixTimeSeconds();
+                        // DateFormated gives the Persian date as text; it is turned into the
+                        // Gregorian date the same way as the invoice date above.
+                        UnixConvertDatePermanent = new DateTimeOffset(Utilities.ConvertToMiladiWithTimeText(cTarikhPardakht.ToString())).ToUnixTimeSeconds();
                         UnixConvertDatePermanent = (long)Math.Floor((decimal)(UnixConvertDatePermanent));
                     }
 
