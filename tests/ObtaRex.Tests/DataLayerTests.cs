@@ -49,5 +49,27 @@ namespace ObtaRex.Tests
                 Assert.Equal(1, unit.InvoiceRepository.GetMaxRadif());
             }
         }
+
+        [Fact]
+        public void NotificationsAreListedByExpiryAndMarkedRead()
+        {
+            using (var unit = new UnitOfWork("Maindb"))
+            {
+                unit.notificationRepository.Insert(new NotificationModel { Title = "new", Created_at = System.DateTime.Now, Expire_at = System.DateTime.Now.AddDays(3), IdSystem = 1 });
+                unit.notificationRepository.Insert(new NotificationModel { Title = "old", Created_at = System.DateTime.Now.AddDays(-9), Expire_at = System.DateTime.Now.AddDays(-2), IdSystem = 2 });
+                unit.notificationRepository.Save();
+            }
+            using (var unit = new UnitOfWork("Maindb"))
+            {
+                Assert.Equal("new", unit.notificationRepository.GetNewNotifications().Single().Title);
+                Assert.Equal("old", unit.notificationRepository.GetExpiredNotifications().Single().Title);
+                var read = unit.notificationRepository.GetAll().First(n => n.Title == "new");
+                read.Read = 1;
+                unit.notificationRepository.Update(read);
+                unit.notificationRepository.Save();
+                Assert.Equal("old", unit.notificationRepository.GetAllUnRead().Single().Title);
+                Assert.Equal(1, unit.notificationRepository.GetCountUnRead());
+            }
+        }
     }
 }

@@ -152,6 +152,9 @@ namespace ObtaRex.Tests
                 Assert.Equal("تایید شده", filtered.Item1.Single().StatusName);
                 Assert.Equal(1, invoices.GetCountAccept());
                 Assert.Equal(2, invoices.GetCountForush());
+                Assert.Equal(2, invoices.GetFilteredForExportExcel("", -1, "", "").Count());
+                Assert.Equal("قند", invoices.GetFilteredDetailForExportExcel("", -1, "", "").Single().KalaName);
+                Assert.Equal("علی", unit.CustomerRepository.GetAllForExportExcel().Single().CustomerName);
             }
         }
     }
