@@ -1,14 +1,12 @@
 // Stand-in for the report engine of Stimulsoft Reports, which no registry here serves. It holds
 // only what the program's files use, and renders no layout: Load reads the template file (.mrt)
-// as text and takes a title from it (else the file name), RegData keeps the data under its name,
+// and takes its ReportName as the title (else the file name), RegData keeps the data under its name,
 // and ShowWithWpf shows the title and each registered data source as a plain grid in a window,
 // followed by the sub-reports. DesignWithWpf shows the same window; there is no designer.
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using System.Linq;
-using System.Text.Json;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
@@ -17,9 +15,6 @@ namespace Stimulsoft.Report
 {
     public class StiReport
     {
-        // The keys a template may name its title with, in XML (element or attribute) or JSON.
-        private static readonly string[] TitleKeys = { "Title", "ReportTitle", "ReportName" };
-
         private readonly List<KeyValuePair<string, object>> dataSources = new List<KeyValuePair<string, object>>();
         private string title = "Report";
 
@@ -106,90 +101,18 @@ namespace Stimulsoft.Report
             return new[] { data };
         }
 
+        // The ReportName element of an XML template; null for a template without one.
         private static string FindTitle(string text)
         {
-            string trimmed = text.TrimStart('\uFEFF', ' ', '\t', '\r', '\n');
             try
             {
-                if (trimmed.StartsWith("<"))
-                {
-                    return FindXmlTitle(XDocument.Parse(trimmed));
-                }
-                if (trimmed.StartsWith("{"))
-                {
-                    using (JsonDocument document = JsonDocument.Parse(trimmed))
-                    {
-                        return FindJsonTitle(document.RootElement);
-                    }
-                }
+                string name = XDocument.Parse(text).Root?.Element("ReportName")?.Value.Trim();
+                return string.IsNullOrEmpty(name) ? null : name;
             }
             catch (System.Xml.XmlException)
             {
-            }
-            catch (JsonException)
-            {
-            }
-            return null;
-        }
-
-        // The shallowest element or attribute with a title key and a non-empty value wins.
-        private static string FindXmlTitle(XDocument document)
-        {
-            if (document.Root == null)
-            {
                 return null;
             }
-            IEnumerable<XElement> elements = new[] { document.Root }.Concat(document.Root.Descendants())
-                .OrderBy(element => element.Ancestors().Count());
-            foreach (XElement element in elements)
-            {
-                foreach (XAttribute attribute in element.Attributes())
-                {
-                    if (TitleKeys.Contains(attribute.Name.LocalName) && !string.IsNullOrWhiteSpace(attribute.Value))
-                    {
-                        return attribute.Value.Trim();
-                    }
-                }
-                if (TitleKeys.Contains(element.Name.LocalName) && !element.HasElements && !string.IsNullOrWhiteSpace(element.Value))
-                {
-                    return element.Value.Trim();
-                }
-            }
-            return null;
-        }
-
-        // Breadth first, so a title at the top level wins over one inside a component.
-        private static string FindJsonTitle(JsonElement root)
-        {
-            var queue = new Queue<JsonElement>();
-            queue.Enqueue(root);
-            while (queue.Count > 0)
-            {
-                JsonElement current = queue.Dequeue();
-                if (current.ValueKind == JsonValueKind.Object)
-                {
-                    foreach (JsonProperty property in current.EnumerateObject())
-                    {
-                        if (TitleKeys.Contains(property.Name) && property.Value.ValueKind == JsonValueKind.String
-                            && !string.IsNullOrWhiteSpace(property.Value.GetString()))
-                        {
-                            return property.Value.GetString().Trim();
-                        }
-                    }
-                    foreach (JsonProperty property in current.EnumerateObject())
-                    {
-                        queue.Enqueue(property.Value);
-                    }
-                }
-                else if (current.ValueKind == JsonValueKind.Array)
-                {
-                    foreach (JsonElement item in current.EnumerateArray())
-                    {
-                        queue.Enqueue(item);
-                    }
-                }
-            }
-            return null;
         }
     }
 }
