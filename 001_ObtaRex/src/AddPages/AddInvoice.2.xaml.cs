@@ -670,7 +670,7 @@ namespace ObtaRex.AddPages
                             WMessage.ShowDialog();
                             checkYes = false;
                         }
-                        else if ((int)cbxMozoo.SelectedValue != 1 && cbxMarja.SelectedValue == null && cbxMarja.Text == null)
+                        else if ((int)cbxMozoo.SelectedValue != 1 && cbxMarja.SelectedValue == null && string.IsNullOrEmpty(cbxMarja.Text))
                         {
                             winMessageDialog WMessage = new(false, "اطلاعات", "لطفا صورت حساب مرجع را انتخاب نمایید", "info");
                             WMessage.ShowDialog();
