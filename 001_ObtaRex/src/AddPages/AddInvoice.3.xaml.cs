@@ -86,7 +86,7 @@ namespace ObtaRex.AddPages
 
                 //------------------------
                 var dto = DateTimeOffset.FromUnixTimeMilliseconds(Date1);
-                var date_dto = dto.DateTime;
+                var date_dto = dto.LocalDateTime;
                 //در صورتی که تاریخ شمسی باشد باید آن را به میلادی تبدیل کنیم 
                 int year = date_dto.Year;
                 // A year whose first digit is 1 is treated as a Shamsi year that was read as
@@ -428,7 +428,7 @@ namespace ObtaRex.AddPages
 
                 //------------------------
                 var dto = DateTimeOffset.FromUnixTimeMilliseconds(Date1);
-                var date_dto = dto.DateTime;
+                var date_dto = dto.LocalDateTime;
                 //در صورتی که تاریخ شمسی باشد باید آن را به میلادی تبدیل کنیم 
                 int year = date_dto.Year;
                 // Same Shamsi-year check as in the standard version; any year starting with 1 is
