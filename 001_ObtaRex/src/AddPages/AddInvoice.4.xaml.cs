@@ -88,7 +88,7 @@ namespace ObtaRex.AddPages
                 // same instant that dTime encodes.
                 dateOffset = DateTimeOffset.FromUnixTimeMilliseconds(dTime);
 
-                DateTime sodoorInvoice = dateOffset.DateTime;
+                DateTime sodoorInvoice = dateOffset.LocalDateTime;
                 var yearSodoorInvoice = sodoorInvoice.Year;
                 // A year starting with "1" is treated as a Shamsi year that still needs
                 // converting, so both the DateTime and the stored Gregorian text are converted
