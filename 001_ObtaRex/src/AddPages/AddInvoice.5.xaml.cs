@@ -89,7 +89,7 @@ namespace ObtaRex.AddPages
                 dateTimeOffset = new DateTimeOffset(DateTime.Now);
                 long unixDateTimeNow = dateTimeOffset.ToUnixTimeMilliseconds();
                 dateTimeOffset = DateTimeOffset.FromUnixTimeMilliseconds(unixDateTime);
-                DateTime dateMiladi = dateTimeOffset.DateTime;
+                DateTime dateMiladi = dateTimeOffset.LocalDateTime;
 
                 // If the year still starts with the digit 1, the value is treated as not yet
                 // converted. It is passed through ConvertToMiladi again, and the stored Miladi
@@ -428,7 +428,7 @@ namespace ObtaRex.AddPages
                 dateTimeOffset = new DateTimeOffset(DateTime.Now);
                 long unixDateTimeNow = dateTimeOffset.ToUnixTimeMilliseconds();
                 dateTimeOffset = DateTimeOffset.FromUnixTimeMilliseconds(unixDateTime);
-                DateTime dateMiladi = dateTimeOffset.DateTime;
+                DateTime dateMiladi = dateTimeOffset.LocalDateTime;
 
                 // A year starting with digit 1 is treated as still unconverted and goes through
                 // ConvertToMiladi again, and so does the stored Miladi text.
