@@ -77,7 +77,7 @@ namespace ObtaRex.AddPages
             long secondesTimeStampindati2m = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
             //تاریخ صورت حساب
             //تبدیل تاریخ به تاریخ دد
-            DateTime dateDateSodoor = DateTimeOffset.FromUnixTimeMilliseconds(millisecondsTimestamp1).DateTime;
+            DateTime dateDateSodoor = DateTimeOffset.FromUnixTimeMilliseconds(millisecondsTimestamp1).LocalDateTime;
             // A year starting with "1" means the parsed date is still in the Shamsi calendar (for
             // example 1402), so it is converted to Gregorian before the timestamp and the tax id
             // are built from it; a Gregorian year such as 2024 passes unchanged.
@@ -310,7 +310,7 @@ namespace ObtaRex.AddPages
             long secondesTimeStampindati2m = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
             //تاریخ صورت حساب
             //تبدیل تاریخ به تاریخ دد
-            DateTime dateDateSodoor = DateTimeOffset.FromUnixTimeMilliseconds(millisecondsTimestamp1).DateTime;
+            DateTime dateDateSodoor = DateTimeOffset.FromUnixTimeMilliseconds(millisecondsTimestamp1).LocalDateTime;
             // A year starting with "1" means a Shamsi date such as 1402, which is converted to
             // Gregorian before the timestamp and tax id are built.
             if (dateDateSodoor.Year.ToString().Substring(0, 1) == "1")
@@ -341,7 +341,7 @@ namespace ObtaRex.AddPages
                 {
                     MDATe = Utilities.ConvertToMiladi(MDATe);
                 }
-                kootazhDate = new DateTimeOffset(MDATe).ToUnixTimeSeconds();
+                kootazhDate = new DateTimeOffset(DateTime.SpecifyKind(MDATe, DateTimeKind.Utc)).ToUnixTimeSeconds();
                 // The seconds are divided into days; for example 1704067200 seconds gives 19723
                 // days. The division is done on longs, so it already truncates.
                 kootazhDate = (long)Math.Floor((decimal)(kootazhDate / 86400));
