@@ -112,7 +112,7 @@ namespace ObtaRex.AddPages
                 var dateUinx2 = dt2.ToUnixTimeMilliseconds();
 
 
-                var tim = DateTimeOffset.FromUnixTimeMilliseconds(dateUinx);
+                var tim = DateTimeOffset.FromUnixTimeMilliseconds(dateUinx).ToLocalTime();
                 var year = int.Parse(tim.DateTime.Year.ToString());
                 // A year starting with "1" (e.g. 1402) means the text was read as a Shamsi year,
                 // so it is converted to Miladi. A year such as 2023 starts with "2" and is kept as
@@ -497,7 +497,7 @@ namespace ObtaRex.AddPages
             var dateUinx2 = dt2.ToUnixTimeMilliseconds();
 
             
-            var tim = DateTimeOffset.FromUnixTimeMilliseconds(dateUinx);
+            var tim = DateTimeOffset.FromUnixTimeMilliseconds(dateUinx).ToLocalTime();
             var year = int.Parse(tim.DateTime.Year.ToString());
             // A year beginning with "1" is a Shamsi year still to be converted, e.g. 1402. A
             // Miladi year such as 2024 is kept.
