@@ -701,7 +701,7 @@ namespace ObtaRex.AddPages
             // For currency sales, the buy rate must be greater than 0 and less than the exchange
             // rate. For example, with a rate of 500, 480 passes and 500 fails. The parse runs for
             // every pattern, even though the check applies only to pattern 2.
-            if (decimal.Parse(Utilities.ZeroIfEmpty(txtDiffBuySellArz.Text)) <= 0 || decimal.Parse(Utilities.ZeroIfEmpty(txtDiffBuySellArz.Text)) >= decimal.Parse(Utilities.ZeroIfEmpty(txtNerkhArzBaRial.Text)))
+            if (!decimal.TryParse(Utilities.ZeroIfEmpty(txtDiffBuySellArz.Text), out decimal buyRate) || !decimal.TryParse(Utilities.ZeroIfEmpty(txtNerkhArzBaRial.Text), out decimal arzRate) || buyRate <= 0 || buyRate >= arzRate)
             {
                 if (KindInvoice == 1 && OlgooInvoice == 2)
                 {
