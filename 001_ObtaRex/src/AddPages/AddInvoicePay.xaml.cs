@@ -333,7 +333,8 @@ namespace ObtaRex.AddPages
         /// </summary>
         private void txtDatePay_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            txtDatePay_GotFocus(sender, e);
+            if (txtDatePay.IsFocused)
+                txtDatePay_GotFocus(sender, e);
         }
 
         /// <summary>
