@@ -69,7 +69,7 @@ namespace ObtaRex.AddPages
             InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
             InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
             long DateIjadInvoiceMiladi = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
-            var DateSodoorInvoiceMiladi = DateTimeOffset.FromUnixTimeMilliseconds(DateSodoorInvoicMiladi).DateTime;
+            var DateSodoorInvoiceMiladi = DateTimeOffset.FromUnixTimeMilliseconds(DateSodoorInvoicMiladi).LocalDateTime;
             // A year whose first digit is 1 (for example 1402) is taken to mean the text was not
             // turned into a Gregorian date, so it goes through ConvertToMiladi again; a year such
             // as 2024 starts with 2 and is left alone. Both the DateTime used for the tax ID and
@@ -330,7 +330,7 @@ namespace ObtaRex.AddPages
             InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
             InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
             long DateIjadInvoiceMiladi = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
-            var DateSodoorInvoiceMiladi = DateTimeOffset.FromUnixTimeMilliseconds(DateSodoorInvoicMiladi).DateTime;
+            var DateSodoorInvoiceMiladi = DateTimeOffset.FromUnixTimeMilliseconds(DateSodoorInvoicMiladi).LocalDateTime;
             if (DateSodoorInvoiceMiladi.Year.ToString().Substring(0, 1) == "1")
             {
                 DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(DateSodoorInvoiceMiladi);
