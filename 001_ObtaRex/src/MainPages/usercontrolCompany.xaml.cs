@@ -590,7 +590,7 @@ namespace ObtaRex.MainPages
 
             if (CountAllCompany > 0)
             {
-                PageButton_Click(stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button { Tag = currentPage }, new RoutedEventArgs());
             }
         }
 
@@ -602,7 +602,7 @@ namespace ObtaRex.MainPages
 
             if (CountAllCompany > 0)
             {
-                PageButton_Click(stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button { Tag = currentPage }, new RoutedEventArgs());
             }
         }
 
@@ -614,7 +614,7 @@ namespace ObtaRex.MainPages
 
             if (CountAllCompany > 0)
             {
-                PageButton_Click(stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button { Tag = currentPage }, new RoutedEventArgs());
             }
         }
 
