@@ -76,7 +76,8 @@ namespace ObtaRex.Tests
                 Assert.Equal(9.5, repo.GetAllForExportExcel().First().NerkhArzesh);
 
                 var edited = Kala(6, "چای سبز", 1);
-                repo.Update(edited);
+                Assert.Equal("چای", repo.GetById(6).KalaName);
+                Assert.True(repo.Update(edited));
                 repo.DeleteById(5);
                 repo.Save();
             }

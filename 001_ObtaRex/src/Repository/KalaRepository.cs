@@ -184,8 +184,9 @@ namespace ObtaRex.Repository
         {
             try
             {
-                if (_db.Set<KalaModel>().Local.FirstOrDefault(k => k.ID == kala.ID) != null)
-                    _db.Entry(kala).State = EntityState.Detached;
+                var local = _db.Set<KalaModel>().Local.FirstOrDefault(k => k.ID == kala.ID);
+                if (local != null)
+                    _db.Entry(local).State = EntityState.Detached;
                 _db.Entry(kala).State = EntityState.Modified;
                 return true;
             }
