@@ -130,8 +130,9 @@ namespace ObtaRex.Repository
         {
             try
             {
-                if (_db.Set<NotificationModel>().Local.FirstOrDefault(c => c.ID == notif.ID) != null)
-                    _db.Entry(notif).State = EntityState.Detached;
+                var local = _db.Set<NotificationModel>().Local.FirstOrDefault(c => c.ID == notif.ID);
+                if (local != null)
+                    _db.Entry(local).State = EntityState.Detached;
                 _db.Entry(notif).State = EntityState.Modified;
                 return true;
             }
