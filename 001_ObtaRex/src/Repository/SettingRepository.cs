@@ -82,8 +82,9 @@ namespace ObtaRex.Repository
         {
             try
             {
-                if (_db.Set<SettingModel>().Local.FirstOrDefault(c => c.ID == app.ID) != null)
-                    _db.Entry(app).State = EntityState.Detached;
+                var local = _db.Set<SettingModel>().Local.FirstOrDefault(c => c.ID == app.ID);
+                if (local != null)
+                    _db.Entry(local).State = EntityState.Detached;
                 _db.Entry(app).State = EntityState.Modified;
                 return true;
             }
