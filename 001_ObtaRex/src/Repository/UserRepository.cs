@@ -84,8 +84,9 @@ namespace ObtaRex.Repository
         {
             try
             {
-                if (_db.Set<UserModel>().Local.FirstOrDefault(u => u.ID == user.ID) != null)
-                    _db.Entry(user).State = EntityState.Detached;
+                var local = _db.Set<UserModel>().Local.FirstOrDefault(u => u.ID == user.ID);
+                if (local != null)
+                    _db.Entry(local).State = EntityState.Detached;
                 _db.Entry(user).State = EntityState.Modified;
                 return true;
             }
