@@ -150,8 +150,8 @@ namespace ObtaRex.UtilityPages
                     btnSave.IsEnabled = false;
                     lblPleaseWait.Visibility = Visibility.Visible;
                     // The worker thread only posts the loop to the Dispatcher, so the inserts run
-                    // on the UI thread. An exception thrown inside it is not caught by the catch
-                    // below, which covers only the GetMaxCode call and the setup.
+                    // on the UI thread. An exception thrown there is caught inside the posted
+                    // code, as the catch below covers only the GetMaxCode call and the setup.
                     Thread insertThread = new Thread(() => //استفاده از Thread برای جلوگیری از قفل شدن
                     {
                         this.Dispatcher.Invoke(() =>
@@ -159,6 +159,8 @@ namespace ObtaRex.UtilityPages
                             winMessageDialog mesdialog = new winMessageDialog(false, "عملیات درحال انجام", "درحال ارسال", "warning");
                             mesdialog.Show();
                             mesdialog.Close();
+                            try
+                            {
                             // Each row is saved in its own UnitOfWork. If a row fails partway
                             // through, the rows before it stay stored.
                             foreach (object[] row in dataSource)
@@ -209,6 +211,15 @@ namespace ObtaRex.UtilityPages
                             mainwindow.frmMain.NavigationService.Navigate(null);
                             mainwindow.frmMain.NavigationService.Navigate(new MainPages.usercontrolCustomer());
                             this.Close();
+                            }
+                            catch (Exception ex)
+                            {
+                                btnSave.IsEnabled = true;
+                                txtButtonSave.Text = "انتقال اطلاعات به طرف حساب";
+                                lblPleaseWait.Visibility = Visibility.Hidden;
+                                winMessageDialog errdialog = new winMessageDialog(false, "خطا", "ذخیره اطلاعات با خطا مواجه شد" + Environment.NewLine + ex.Message, "error");
+                                errdialog.ShowDialog();
+                            }
                         });
                     });
                     insertThread.IsBackground = true;
@@ -364,6 +375,8 @@ namespace ObtaRex.UtilityPages
             if (cbxSheet.SelectedIndex >= 0)
             {
                 lblPleaseWait.Visibility = Visibility.Visible;
+                btnSave.IsEnabled = false;
+                cbxSheet.IsEnabled = false;
                 // Converts the 0-based combo position back to the 1-based worksheet index used by
                 // Worksheets[].
                 int selectedSheet = cbxSheet.SelectedIndex + 1;
@@ -377,6 +390,15 @@ namespace ObtaRex.UtilityPages
                     // and rebound once filling is done.
                     dataSource.Clear();
                     ExcelWorksheet worksheet = excelPackage.Workbook.Worksheets[selectedSheet];
+                    if (worksheet.Dimension == null)
+                    {
+                        this.Dispatcher.Invoke(() =>
+                        {
+                            this.lblPleaseWait.Visibility = Visibility.Hidden;
+                            this.cbxSheet.IsEnabled = true;
+                        });
+                        return;
+                    }
                     // Row 1 is the header, so data starts at row 2. Every row gets one slot per
                     // column up to Dimension.End.Column, which keeps the indexes in the row arrays
                     // aligned with the headers.
@@ -491,6 +513,8 @@ namespace ObtaRex.UtilityPages
                         // stored indexes have items to select.
                         this.datagridCustomer.ItemsSource = dataSource;
                         this.lblPleaseWait.Visibility = Visibility.Hidden;
+                        this.btnSave.IsEnabled = true;
+                        this.cbxSheet.IsEnabled = true;
                         ReadTemplateExcel();
                     });
                 });
