@@ -183,6 +183,11 @@ namespace ObtaRex.UtilityPages
                 {
                     dataSource.Clear();
                     var sheet = excelPackage.Workbook.Worksheets[selectedSheet];
+                    if (sheet.Dimension == null)
+                    {
+                        this.Dispatcher.Invoke(delegate { lblPleaseWait.Visibility = Visibility.Collapsed; });
+                        return;
+                    }
                     // Row 1 holds the column headers. Data starts at row 2 and runs to the sheet's
                     // used range.
                     for (int rowNumber = 2; rowNumber <= sheet.Dimension.End.Row; rowNumber++)
@@ -722,7 +727,7 @@ namespace ObtaRex.UtilityPages
                 var UnixTimeNowForTax = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
 
                 //If is not miladi
-                DateTime testDate = DateTimeOffset.FromUnixTimeMilliseconds(UnixConvertDateFactor).DateTime;
+                DateTime testDate = DateTimeOffset.FromUnixTimeMilliseconds(UnixConvertDateFactor).LocalDateTime;
                 // A year whose first digit is 1, such as 1402, is taken as a Shamsi year and
                 // converted to Miladi. Years in the 2000s are left as they are. The converted date
                 // drives both the value sent as Indatim and the Miladi date stored on the local
@@ -749,7 +754,7 @@ namespace ObtaRex.UtilityPages
                     {
                         ConvertDateKootazh = Utilities.ConvertToMiladi(ConvertDateKootazh);
                     }
-                    UnixConvertKootazhEzhar = new DateTimeOffset(ConvertDateKootazh).ToUnixTimeSeconds();
+                    UnixConvertKootazhEzhar = new DateTimeOffset(DateTime.SpecifyKind(ConvertDateKootazh, DateTimeKind.Utc)).ToUnixTimeSeconds();
                     // The customs declaration date is sent as whole days since the Unix epoch:
                     // 1,700,000,000 seconds / 86400 = 19675.9, which floors to 19675.
                     UnixConvertKootazhEzhar = (long)Math.Floor(((decimal)UnixConvertKootazhEzhar / 86400));
@@ -924,11 +929,11 @@ namespace ObtaRex.UtilityPages
             }
             catch (Exception ex)
             {
-                // A header failure shows a message and disposes dbAll. Execution then continues to
-                // the body and payment blocks for the same invoice.
+                // A header failure shows a message, disposes dbAll and stops the run.
                 winMessageDialog win = new winMessageDialog(false, "عملیات ناموفق", "خطا در اطلاعات سرآمد صورتحساب" + Environment.NewLine + $"{ex.Message}", "error") { ShowInTaskbar = false, Owner = Application.Current.MainWindow };
                 win.ShowDialog();
                 dbAll.Dispose();
+                throw;
             }
             //********-------------------------------********//
 
@@ -946,38 +951,38 @@ namespace ObtaRex.UtilityPages
                 {
                     #region Get values From Excel by checkbox
 
-                    var cShenaseYektaKala = TotalData[cbxShenaseYektaKala.SelectedIndex - 1];
-                    var cSharhKala = TotalData[cbxSharhKala.SelectedIndex - 1];
-                    var cTedad = TotalData[cbxTedad.SelectedIndex - 1];
-                    var cCodeVahed = TotalData[cbxCodeVahed.SelectedIndex - 1];
-                    var cVaznKhalse = TotalData[cbxVaznKhalse.SelectedIndex - 1];
-                    var cFe = TotalData[cbxFe.SelectedIndex - 1];
-                    var cMizanArz = TotalData[cbxMizanArz.SelectedIndex - 1];
-                    var cNoeArz = TotalData[cbxNoeArz.SelectedIndex - 1];
-                    var cNerkhArzBaRial = TotalData[cbxNerkhArzBaRial.SelectedIndex - 1];
-                    var cArzeshRiali = TotalData[cbxArzeshRiali.SelectedIndex - 1];
-                    var cArzeshArzi = TotalData[cbxArzeshArzi.SelectedIndex - 1];
-                    var cGhablTakhfif = TotalData[cbxGhablTakhfif.SelectedIndex - 1];
-                    var cTakhfif = TotalData[cbxTakhfif.SelectedIndex - 1];
-                    var cBaadTakhfif = TotalData[cbxBaadTakhfif.SelectedIndex - 1];
-                    var cNerkhMaliat = TotalData[cbxNerkhMaliat.SelectedIndex - 1];
-                    var cMablaghMaliat = TotalData[cbxMablaghMaliat.SelectedIndex - 1];
-                    var cMozooSaierMaliat = TotalData[cbxMozooSaierMaliat.SelectedIndex - 1];
-                    var cNerkhSaierMaliat = TotalData[cbxNerkhSaierMaliat.SelectedIndex - 1];
-                    var cMablaghSaierMaliat = TotalData[cbxMablaghSaierMaliat.SelectedIndex - 1];
-                    var cMozooSaierVojooh = TotalData[cbxMozooSaierVojooh.SelectedIndex - 1];
-                    var cNerkhSaierVojooh = TotalData[cbxNerkhSaierVojooh.SelectedIndex - 1];
-                    var cMablaghSaierVojooh = TotalData[cbxMablaghSaierVojooh.SelectedIndex - 1];
-                    var cOjratSakht = TotalData[cbxOjratSakht.SelectedIndex - 1];
-                    var cSoodForooshande = TotalData[cbxSoodForooshande.SelectedIndex - 1];
-                    var cHagholAmal = TotalData[cbxHagholAmal.SelectedIndex - 1];
-                    var cTotalOjrat = TotalData[cbxTotalOjrat.SelectedIndex - 1];
-                    var cAyar = TotalData[cbxAyar.SelectedIndex - 1];
-                    var cTafavotNerkhArz = TotalData[cbxTafavotNerkhArz.SelectedIndex - 1];
-                    var cSahmNaghdiAzPardakht = TotalData[cbxSahmNaghdiAzPardakht.SelectedIndex - 1];
-                    var cSahmMaliatAzPardakht = TotalData[cbxSahmMaliatAzPardakht.SelectedIndex - 1];
-                    var cShenaseHagholAmal = TotalData[cbxShenaseHagholAmal.SelectedIndex - 1];
-                    var cMablaghKala = TotalData[cbxMablaghKala.SelectedIndex - 1];
+                    var cShenaseYektaKala = GetCell(TotalData, cbxShenaseYektaKala.SelectedIndex - 1);
+                    var cSharhKala = GetCell(TotalData, cbxSharhKala.SelectedIndex - 1);
+                    var cTedad = GetCell(TotalData, cbxTedad.SelectedIndex - 1);
+                    var cCodeVahed = GetCell(TotalData, cbxCodeVahed.SelectedIndex - 1);
+                    var cVaznKhalse = GetCell(TotalData, cbxVaznKhalse.SelectedIndex - 1);
+                    var cFe = GetCell(TotalData, cbxFe.SelectedIndex - 1);
+                    var cMizanArz = GetCell(TotalData, cbxMizanArz.SelectedIndex - 1);
+                    var cNoeArz = GetCell(TotalData, cbxNoeArz.SelectedIndex - 1);
+                    var cNerkhArzBaRial = GetCell(TotalData, cbxNerkhArzBaRial.SelectedIndex - 1);
+                    var cArzeshRiali = GetCell(TotalData, cbxArzeshRiali.SelectedIndex - 1);
+                    var cArzeshArzi = GetCell(TotalData, cbxArzeshArzi.SelectedIndex - 1);
+                    var cGhablTakhfif = GetCell(TotalData, cbxGhablTakhfif.SelectedIndex - 1);
+                    var cTakhfif = GetCell(TotalData, cbxTakhfif.SelectedIndex - 1);
+                    var cBaadTakhfif = GetCell(TotalData, cbxBaadTakhfif.SelectedIndex - 1);
+                    var cNerkhMaliat = GetCell(TotalData, cbxNerkhMaliat.SelectedIndex - 1);
+                    var cMablaghMaliat = GetCell(TotalData, cbxMablaghMaliat.SelectedIndex - 1);
+                    var cMozooSaierMaliat = GetCell(TotalData, cbxMozooSaierMaliat.SelectedIndex - 1);
+                    var cNerkhSaierMaliat = GetCell(TotalData, cbxNerkhSaierMaliat.SelectedIndex - 1);
+                    var cMablaghSaierMaliat = GetCell(TotalData, cbxMablaghSaierMaliat.SelectedIndex - 1);
+                    var cMozooSaierVojooh = GetCell(TotalData, cbxMozooSaierVojooh.SelectedIndex - 1);
+                    var cNerkhSaierVojooh = GetCell(TotalData, cbxNerkhSaierVojooh.SelectedIndex - 1);
+                    var cMablaghSaierVojooh = GetCell(TotalData, cbxMablaghSaierVojooh.SelectedIndex - 1);
+                    var cOjratSakht = GetCell(TotalData, cbxOjratSakht.SelectedIndex - 1);
+                    var cSoodForooshande = GetCell(TotalData, cbxSoodForooshande.SelectedIndex - 1);
+                    var cHagholAmal = GetCell(TotalData, cbxHagholAmal.SelectedIndex - 1);
+                    var cTotalOjrat = GetCell(TotalData, cbxTotalOjrat.SelectedIndex - 1);
+                    var cAyar = GetCell(TotalData, cbxAyar.SelectedIndex - 1);
+                    var cTafavotNerkhArz = GetCell(TotalData, cbxTafavotNerkhArz.SelectedIndex - 1);
+                    var cSahmNaghdiAzPardakht = GetCell(TotalData, cbxSahmNaghdiAzPardakht.SelectedIndex - 1);
+                    var cSahmMaliatAzPardakht = GetCell(TotalData, cbxSahmMaliatAzPardakht.SelectedIndex - 1);
+                    var cShenaseHagholAmal = GetCell(TotalData, cbxShenaseHagholAmal.SelectedIndex - 1);
+                    var cMablaghKala = GetCell(TotalData, cbxMablaghKala.SelectedIndex - 1);
 
                     #endregion Get values From Excel by checkbox
 
@@ -1144,7 +1149,7 @@ namespace ObtaRex.UtilityPages
                 var filterCIDFactorPay = dataSource.Where(d => long.TryParse(d[cbxIDFactor.SelectedIndex - 1].ToString(), out long value) && value == numInvoice).FirstOrDefault();
                 // A payment is built only when the payment-code column of the invoice's first row
                 // is filled. At most one payment is recorded per invoice, which is why Radif is 1.
-                if (filterCIDFactorPay[cbxCodePardakht.SelectedIndex - 1] != null)
+                if (cbxCodePardakht.SelectedIndex > 0 && filterCIDFactorPay[cbxCodePardakht.SelectedIndex - 1] != null)
                 {
                     var cShomareSwitch = GetValueByInvoice(cbxShomareSwitch.SelectedIndex - 1, numInvoice);
                     var cShomarePazirande = GetValueByInvoice(cbxShomarePazirande.SelectedIndex - 1, numInvoice);
@@ -1215,7 +1220,7 @@ namespace ObtaRex.UtilityPages
                 Payments = payments
             };
             ListinvoicesDto.Add(nowInvoice);
-            // The counter goes up even when a header, body or payment block failed above, so the
+            // The counter goes up even when a body or payment block failed above, so the
             // next invoice never reuses this invoice's tax-id counter.
             MaxunixInvoice += 1;
         }
@@ -1223,10 +1228,15 @@ namespace ObtaRex.UtilityPages
         {
             return new List<long>(new HashSet<long>(list));
         }
+        private static object GetCell(object[] row, int columnIndex)
+        {
+            return columnIndex < 0 ? null : row[columnIndex];
+        }
         private object GetValueByInvoice(int columnIndex, long numInvoice)
         {
             try
             {
+                if (columnIndex < 0) return null;
                 // Header and payment values come from the first row that carries the invoice
                 // number. Values in the same column on later rows of that invoice are never read.
                 var val = dataSource.Where(d => long.TryParse(d[cbxIDFactor.SelectedIndex - 1].ToString(), out long value) && value == numInvoice)
