@@ -212,6 +212,17 @@ namespace ObtaRex.UtilityPages
                     // دریافت شیت انتخاب شده
                     dataSource.Clear();
                     ExcelWorksheet sheet = excelPackage.Workbook.Worksheets[selectedSheet];
+                    // An empty sheet has no Dimension, so there is nothing to read.
+                    if (sheet.Dimension == null)
+                    {
+                        this.Dispatcher.Invoke(() =>
+                        {
+                            lblPleaseWait.Visibility = Visibility.Collapsed;
+                            winMessageDialog winMsg = new winMessageDialog(false, "خطا", "خطای فایل اکسل", "error");
+                            winMsg.ShowDialog();
+                        });
+                        return;
+                    }
                     // Row 1 holds the headers, so data starts at row 2. Dimension.End gives the
                     // last used row and column. Every row array has the same length, even when its
                     // trailing cells are empty.
@@ -1101,7 +1112,7 @@ namespace ObtaRex.UtilityPages
                             this.Dispatcher.Invoke(() =>
                             {
                                 lblNumSend.Text = "در حال ارسال فاکتور شماره " + item;
-                                SendValuesToInvoice(item);
+                                SendValuesToInvoice(item).GetAwaiter().GetResult();
                                 prgbarSendAuto.Value += 1;
                                 winMessageDialog winMsg = new winMessageDialog(false, "عملیات موفق", "ارسال شد", "success");
                                 // The success box is shown and closed at once, so the loop does
@@ -1206,6 +1217,8 @@ namespace ObtaRex.UtilityPages
                 if (!CheckSoodForooshande())
                     return false;
                 if (!CheckHagholAmal())
+                    return false;
+                if (!CheckAyarTala())
                     return false;
                 if (!CheckDiffBuySellArz())
                     return false;
