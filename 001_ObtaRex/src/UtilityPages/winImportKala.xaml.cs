@@ -146,6 +146,8 @@ namespace ObtaRex.UtilityPages
                             // is processed.
                             msgGet.Show();
                             msgGet.Close();
+                            try
+                            {
                             foreach (var items in dataSource)
                             {
                                 // به صورت رندوم از بین رنگ های موجود در برنامه انتخاب می گردد
@@ -177,6 +179,16 @@ namespace ObtaRex.UtilityPages
                                 // example, with a maximum of 40 and three rows, the codes are 40,
                                 // 41 and 42.
                                 endfreecode++;
+                            }
+                            }
+                            catch (Exception ex)
+                            {
+                                btnSave.IsEnabled = true;
+                                txtButtonSave.Text = "انتقال اطلاعات به کالا";
+                                lblPleaseWait.Visibility = Visibility.Hidden;
+                                winMessageDialog msgError = new(false, "خطا", "ذخیره اطلاعات با خطا مواجه شد" + Environment.NewLine + ex.Message, "error");
+                                msgError.ShowDialog();
+                                return;
                             }
                             btnSave.IsEnabled = true;
                             txtButtonSave.Text = "انتقال اطلاعات به کالا";
@@ -459,9 +471,17 @@ namespace ObtaRex.UtilityPages
                     // thread once loading finishes.
                     dataSource.Clear();
                     ExcelWorksheet worksheet = excelPackage.Workbook.Worksheets[selectedSheet];
-                    // Row 1 is treated as the header, so data starts at row 2. Dimension is null
-                    // for an empty sheet, and the resulting exception on this thread is not
-                    // caught.
+                    if (worksheet.Dimension == null)
+                    {
+                        Dispatcher.Invoke(new System.Action(() =>
+                        {
+                            datagridKala.ItemsSource = dataSource;
+                            lblPleaseWait.Visibility = Visibility.Hidden;
+                        }));
+                        return;
+                    }
+                    // Row 1 is treated as the header, so data starts at row 2. An empty sheet has
+                    // no Dimension and is handled just above.
                     for (int row = 2; row <= worksheet.Dimension.End.Row; row++)
                     {
                         List<object> rowData = [];
