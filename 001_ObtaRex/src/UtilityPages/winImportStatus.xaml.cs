@@ -166,9 +166,8 @@ namespace ObtaRex.UtilityPages
                                         var _Invoice = unitOfWork.InvoiceRepository.GetByTaxId(_TaxId);
                                         if (_Invoice != null)
                                         {
-                                            // The status cell must not be null here, because
-                                            // ToString is called on it without a null check.
-                                            _Invoice.StatusTaxSite = dr[cbxStatus.SelectedIndex - 1].ToString();
+                                            // A blank status cell is stored as a null status.
+                                            _Invoice.StatusTaxSite = dr[cbxStatus.SelectedIndex - 1]?.ToString();
                                             unitOfWork.InvoiceRepository.Update(_Invoice);
                                         }
                                     }
@@ -225,7 +224,7 @@ namespace ObtaRex.UtilityPages
         {
             try
             {
-                if (cbxTaxId.SelectedIndex == 0)
+                if (cbxTaxId.SelectedIndex <= 0)
                 {
                     winMessageDialog mDialog = new winMessageDialog(false, "انتخاب مقدار", "لطفا ستون حاوی شماره مالیاتی صورتحساب را انتخاب نمایید", "info");
                     mDialog.ShowInTaskbar = false;
@@ -233,7 +232,7 @@ namespace ObtaRex.UtilityPages
                     mDialog.ShowDialog();
                     return false;
                 }
-                else if (cbxStatus.SelectedIndex == 0)
+                else if (cbxStatus.SelectedIndex <= 0)
                 {
                     winMessageDialog mDialog = new winMessageDialog(false, "انتخاب مقدار", "لطفا ستون حاوی وضعیت صورتحساب را انتخاب نمایید", "info");
                     mDialog.ShowInTaskbar = false;
@@ -278,6 +277,22 @@ namespace ObtaRex.UtilityPages
                     // before the worker clears it.
                     dataSource.Clear();
                     var worksheet = excelPackage.Workbook.Worksheets[selectedSheet];
+                    if (worksheet.Dimension == null)
+                    {
+                        Dispatcher.Invoke(new Action(() =>
+                        {
+                            datagridKala.Columns.Clear();
+                            cbxTaxId.Items.Clear();
+                            cbxStatus.Items.Clear();
+                            cbxTaxId.Items.Add("انتخاب کنید");
+                            cbxStatus.Items.Add("انتخاب کنید");
+                            cbxTaxId.SelectedIndex = 0;
+                            cbxStatus.SelectedIndex = 0;
+                            datagridKala.ItemsSource = dataSource;
+                            lblPleaseWait.Visibility = Visibility.Hidden;
+                        }));
+                        return;
+                    }
                     // Row 1 is the header row, so data starts at row 2. An empty sheet has a null
                     // Dimension.
                     for (int rowIndex = 2; rowIndex <= worksheet.Dimension.End.Row; rowIndex++)
