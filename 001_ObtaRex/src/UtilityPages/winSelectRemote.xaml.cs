@@ -26,9 +26,8 @@ namespace ObtaRex.UtilityPages
 
             if (System.IO.Directory.Exists(_pathFreedesk))
             {
-                // Directory.Delete without the recursive flag throws if the folder has any
-                // contents.
-                System.IO.Directory.Delete(_pathFreedesk);
+                // Deleted recursively so any contents of the folder are removed as well.
+                System.IO.Directory.Delete(_pathFreedesk, true);
             }
 
             if (!System.IO.Directory.Exists(_pathRemoteBrivoro))
@@ -66,7 +65,7 @@ namespace ObtaRex.UtilityPages
 
             if (System.IO.Directory.Exists(_pathFreedesk))
             {
-                System.IO.Directory.Delete(_pathFreedesk);
+                System.IO.Directory.Delete(_pathFreedesk, true);
             }
 
             if (!System.IO.Directory.Exists(_pathAnyDesk))
