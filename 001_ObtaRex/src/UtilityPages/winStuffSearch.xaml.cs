@@ -66,6 +66,8 @@ namespace ObtaRex.UtilityPages
 
             var requestData = new { query = txtFilter.Text, type = StuffKinds[cbxKindStuff.SelectedIndex], page = currentPage };
 
+            try
+            {
             using (var client = new HttpClient())
             {
                 var jsonContent = new StringContent(JsonSerializer.Serialize(requestData), Encoding.UTF8, "application/json");
@@ -80,6 +82,13 @@ namespace ObtaRex.UtilityPages
                 datagridStuffId.ItemsSource = responseData.items;
                 CountAllStuff = responseData.total;
                 
+            }
+
+            }
+            catch (Exception ex)
+            {
+                var winmsg = new winMessageDialog(false, "خطا", "جستجوی اطلاعات با خطا مواجه شد" + Environment.NewLine + ex.Message, "error");
+                winmsg.ShowDialog();
             }
 
             lblPleaseWait.Visibility = Visibility.Hidden;
