@@ -78,7 +78,17 @@ namespace ObtaRex.UtilityPages
                         filePath = Path.Combine(appPath, "RemoteDesk.zip");
                         break;
                 }
-                await client.DownloadFileTaskAsync(UrlDownload, filePath);
+                try
+                {
+                    await client.DownloadFileTaskAsync(UrlDownload, filePath);
+                }
+                catch (Exception ex)
+                {
+                    btnUpdate.IsEnabled = true;
+                    winMessageDialog winmsg = new winMessageDialog(false, "خطا", ex.Message, "error");
+                    winmsg.ShowDialog();
+                    return;
+                }
                 btnUpdate.IsEnabled = true;
                 switch (Kind)
                 {
