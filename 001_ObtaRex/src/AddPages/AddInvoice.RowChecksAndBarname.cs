@@ -28,7 +28,7 @@ namespace ObtaRex.AddPages
         {
             // A row is listed when rounding Tedad to 8 decimals changes it, i.e. it carries more
             // than 8 decimal digits.
-            var invoiceValid = InvoiceBody.Where(item => Math.Round(item.Tedad, 8) != item.Tedad).ToList();
+            var rowsOver8Decimals = InvoiceBody.Where(item => Math.Round(item.Tedad, 8) != item.Tedad).ToList();
             // Any fractional Tedad fails rounding to 1 decimal only if it has 2 or more decimals;
             // 2.5 passes here.
             var results = InvoiceBody.Where(item => Math.Round(item.Tedad, 1) != item.Tedad).ToList();
@@ -36,7 +36,7 @@ namespace ObtaRex.AddPages
             string rad1 = "";
             string rad2 = "";
             string dot = "";
-            foreach (var item in invoiceValid)
+            foreach (var item in rowsOver8Decimals)
             {
                 // The separator is empty for the first row and a comma afterwards, giving "3  ,7
                 // " with no leading comma.

@@ -23,12 +23,12 @@ namespace ObtaRex.AddPages
         private void SendBarname()
         {
 
-            long invoiceCount = 0;
+            long Radif = 0;
 
             try
             {
                 
-                invoiceCount = 0;
+                Radif = 0;
 
                 using (var db = new UnitOfWork(AppSetting.DbName))
                 {
@@ -36,9 +36,9 @@ namespace ObtaRex.AddPages
                     // reuses its own Radif, so reopening it produces a tax ID built on the same
                     // serial.
                     if (IDInvoice == 0)
-                        invoiceCount = db.InvoiceRepository.GetMaxRadif();
+                        Radif = db.InvoiceRepository.GetMaxRadif();
                     else
-                        invoiceCount = InvoiceHeader.Radif;
+                        Radif = InvoiceHeader.Radif;
                 }
                 
 
@@ -100,7 +100,7 @@ namespace ObtaRex.AddPages
                 var d = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
                 
                 var dt = new DateTimeOffset(d);
-                var dateUinx = dt.ToUnixTimeMilliseconds();
+                var dateUnix = dt.ToUnixTimeMilliseconds();
                 InvoiceHeader.DateSodoorInvoice = txtDate.Text;
                 InvoiceHeader.DateSodoorInvoiceMiladi = d.ToString("yyyy/MM/dd HH:mm:ss");
                 // The creation dates are taken from the clock at send time, not from the form.
@@ -109,10 +109,10 @@ namespace ObtaRex.AddPages
 
                 // Indati2m is the current time in Unix milliseconds.
                 var dt2 = new DateTimeOffset(DateTime.Now);
-                var dateUinx2 = dt2.ToUnixTimeMilliseconds();
+                var dateUnix2 = dt2.ToUnixTimeMilliseconds();
 
 
-                var tim = DateTimeOffset.FromUnixTimeMilliseconds(dateUinx).ToLocalTime();
+                var tim = DateTimeOffset.FromUnixTimeMilliseconds(dateUnix).ToLocalTime();
                 var year = int.Parse(tim.DateTime.Year.ToString());
                 // A year starting with "1" (e.g. 1402) means the text was read as a Shamsi year,
                 // so it is converted to Miladi. A year such as 2023 starts with "2" and is kept as
@@ -127,14 +127,14 @@ namespace ObtaRex.AddPages
 
 
                 var tim2 = new DateTimeOffset(tim.DateTime);
-                var dateUinx3 = tim2.ToUnixTimeMilliseconds();
+                var dateUnix3 = tim2.ToUnixTimeMilliseconds();
 
 
                 //-------------------------------------------------------------------------
                 //--------------------------Generate Key Service---------------------------
                 //-------------------------------------------------------------------------
 
-                var  newTaxId = (TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, invoiceCount,
+                var  newTaxId = (TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, Radif,
                                         Convert.ToDateTime(tim.DateTime)));
 
                 // Settlement value 1 is cash, 2 is credit, and anything else is treated as mixed
@@ -197,8 +197,8 @@ namespace ObtaRex.AddPages
                 headerDto = new InvoiceHeaderDto()
                 {
                     Taxid = newTaxId,
-                    Indatim = dateUinx3,
-                    Indati2m = dateUinx2,
+                    Indatim = dateUnix3,
+                    Indati2m = dateUnix2,
                     Inty = InvoiceHeader.Kind,
                     Inno = newInvoiceNumber,
                     Irtaxid = InvoiceHeader.Marja,
@@ -451,15 +451,15 @@ namespace ObtaRex.AddPages
 
             // This database read is outside any try, so a failure here propagates to the caller
             // instead of showing a dialog.
-            long invoiceCount = 0;
+            long Radif = 0;
             using (var db = new UnitOfWork(AppSetting.DbName))
             {
                 // As in the waybill path, a new invoice uses the max Radif and an existing one
                 // keeps its own Radif.
                 if (IDInvoice == 0)
-                    invoiceCount = db.InvoiceRepository.GetMaxRadif();
+                    Radif = db.InvoiceRepository.GetMaxRadif();
                 else
-                    invoiceCount = InvoiceHeader.Radif;
+                    Radif = InvoiceHeader.Radif;
             }
             
             // The same header fields as the waybill path are read here, but without the waybill
@@ -487,17 +487,17 @@ namespace ObtaRex.AddPages
             var d = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
             
             var dt = new DateTimeOffset(d);
-            var dateUinx = dt.ToUnixTimeMilliseconds();
+            var dateUnix = dt.ToUnixTimeMilliseconds();
             InvoiceHeader.DateSodoorInvoice = txtDate.Text;
             InvoiceHeader.DateSodoorInvoiceMiladi = d.ToString("yyyy/MM/dd HH:mm:ss");
             InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
             InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
 
             var dt2 = new DateTimeOffset(DateTime.Now);
-            var dateUinx2 = dt2.ToUnixTimeMilliseconds();
+            var dateUnix2 = dt2.ToUnixTimeMilliseconds();
 
             
-            var tim = DateTimeOffset.FromUnixTimeMilliseconds(dateUinx).ToLocalTime();
+            var tim = DateTimeOffset.FromUnixTimeMilliseconds(dateUnix).ToLocalTime();
             var year = int.Parse(tim.DateTime.Year.ToString());
             // A year beginning with "1" is a Shamsi year still to be converted, e.g. 1402. A
             // Miladi year such as 2024 is kept.
@@ -509,14 +509,14 @@ namespace ObtaRex.AddPages
 
 
             var tim2 = new DateTimeOffset(tim.DateTime);
-            var dateUinx3 = tim2.ToUnixTimeMilliseconds();
+            var dateUnix3 = tim2.ToUnixTimeMilliseconds();
 
 
             //-------------------------------------------------------------------------
             //--------------------------Generate Key Service---------------------------
             //-------------------------------------------------------------------------
 
-            var  newTaxId = (TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, invoiceCount,
+            var  newTaxId = (TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, Radif,
                 Convert.ToDateTime(tim.DateTime)));
 
 
@@ -539,8 +539,8 @@ namespace ObtaRex.AddPages
                  headerDto = new InvoiceHeaderDto()
                 {
                     Taxid = newTaxId,
-                    Indatim = dateUinx3,
-                    Indati2m = dateUinx2,
+                    Indatim = dateUnix3,
+                    Indati2m = dateUnix2,
                     Inty = InvoiceHeader.Kind,
                     Inno = newInvoiceNumber,
                     Irtaxid = InvoiceHeader.Marja,

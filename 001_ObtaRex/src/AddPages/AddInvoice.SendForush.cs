@@ -274,7 +274,7 @@ namespace ObtaRex.AddPages
                     var NumSwich = pay.NumSwich == "" ? null : pay.NumSwich;
                     var NumPazirandePay = pay.NumPazirande == "" ? null : pay.NumPazirande;
                     var NumPayane = pay.NumPayane == "" ? null : pay.NumPayane;
-                    var Sabac = pay.NumPeygiri == "" ? null : pay.NumPeygiri;
+                    var NumPeygiri = pay.NumPeygiri == "" ? null : pay.NumPeygiri;
                     var NumCart = pay.NumKart == "" ? null : pay.NumKart;
                     var NationalCodePay = pay.NationalCode == "" ? null : pay.NationalCode;
 
@@ -285,7 +285,7 @@ namespace ObtaRex.AddPages
                         Acn = NumPazirandePay,
                         Trmn = NumPayane,
                         Pmt = pay.KindPardakht,
-                        Trn = Sabac,
+                        Trn = NumPeygiri,
                         Pcn = NumCart,
                         Pid = NationalCodePay,
                         Pv = (long)pay.SumPay
@@ -599,7 +599,7 @@ namespace ObtaRex.AddPages
                     var NumSwich = pay.NumSwich == "" ? null : pay.NumSwich;
                     var NumPazirandePay = pay.NumPazirande == "" ? null : pay.NumPazirande;
                     var NumPayane = pay.NumPayane == "" ? null : pay.NumPayane;
-                    var Sabac = pay.NumPeygiri == "" ? null : pay.NumPeygiri;
+                    var NumPeygiri = pay.NumPeygiri == "" ? null : pay.NumPeygiri;
                     var NumCart = pay.NumKart == "" ? null : pay.NumKart;
                     var NationalCodePay = pay.NationalCode == "" ? null : pay.NationalCode;
 
@@ -610,7 +610,7 @@ namespace ObtaRex.AddPages
                         Acn = NumPazirandePay,
                         Trmn = NumPayane,
                         Pmt = pay.KindPardakht,
-                        Trn = Sabac,
+                        Trn = NumPeygiri,
                         Pcn = NumCart,
                         Pid = NationalCodePay,
                         Pv = (long)pay.SumPay

@@ -74,7 +74,7 @@ namespace ObtaRex.AddPages
             InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
             // Indati2m is the creation time in Unix milliseconds, taken from the current clock
             // rather than from the entered date.
-            long secondesTimeStampindati2m = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
+            long indati2mMilliseconds = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
             //تاریخ صورت حساب
             //تبدیل تاریخ به تاریخ دد
             DateTime dateDateSodoor = DateTimeOffset.FromUnixTimeMilliseconds(millisecondsTimestamp1).LocalDateTime;
@@ -88,7 +88,7 @@ namespace ObtaRex.AddPages
             }
             // Indatim is sent in Unix milliseconds taken from the corrected date, not from
             // millisecondsTimestamp1, which may still hold the Shamsi year.
-            long secondesTimeStamp = new DateTimeOffset(dateDateSodoor).ToUnixTimeMilliseconds();
+            long indatimMilliseconds = new DateTimeOffset(dateDateSodoor).ToUnixTimeMilliseconds();
             //تولید شماره یکتا 
             string TaxId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, no, dateDateSodoor);
             InvoiceHeader.Tasvie = 1;
@@ -106,8 +106,8 @@ namespace ObtaRex.AddPages
                 headerDto = new InvoiceHeaderDto
                 {
                     Taxid = TaxId,
-                    Indatim = secondesTimeStamp,
-                    Indati2m = secondesTimeStampindati2m,
+                    Indatim = indatimMilliseconds,
+                    Indati2m = indati2mMilliseconds,
 
                     Inty = InvoiceHeader.Kind,
                     Inno = LNo,
@@ -307,7 +307,7 @@ namespace ObtaRex.AddPages
             //تاریخ ایجاد
             InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
             InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-            long secondesTimeStampindati2m = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
+            long indati2mMilliseconds = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
             //تاریخ صورت حساب
             //تبدیل تاریخ به تاریخ دد
             DateTime dateDateSodoor = DateTimeOffset.FromUnixTimeMilliseconds(millisecondsTimestamp1).LocalDateTime;
@@ -318,7 +318,7 @@ namespace ObtaRex.AddPages
                 dateDateSodoor = Utilities.ConvertToMiladi(dateDateSodoor);
                 InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(DateSodoor2).ToString("yyyy/MM/dd HH:mm:ss");
             }
-            long secondesTimeStamp = new DateTimeOffset(dateDateSodoor).ToUnixTimeMilliseconds();
+            long indatimMilliseconds = new DateTimeOffset(dateDateSodoor).ToUnixTimeMilliseconds();
             string TaxId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, no, dateDateSodoor);
             InvoiceHeader.Tasvie = 1;
             InvoiceHeader.TaxId = TaxId;
@@ -355,8 +355,8 @@ namespace ObtaRex.AddPages
                 headerDto = new InvoiceHeaderDto
                 {
                     Taxid = TaxId,
-                    Indatim = secondesTimeStamp,
-                    Indati2m = secondesTimeStampindati2m,
+                    Indatim = indatimMilliseconds,
+                    Indati2m = indati2mMilliseconds,
 
                     Inty = InvoiceHeader.Kind,
                     Inno = LNo,

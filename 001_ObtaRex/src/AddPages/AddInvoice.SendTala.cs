@@ -38,7 +38,7 @@ namespace ObtaRex.AddPages
             List<InvoiceDto> Invoices;
             try
             {
-                long Max = 0;
+                long Radif = 0;
 
                 using (var unitOfWork = new UnitOfWork(AppSetting.DbName))
                 {
@@ -47,11 +47,11 @@ namespace ObtaRex.AddPages
                     // same serial.
                     if (IDInvoice == 0)
                     {
-                        Max = unitOfWork.InvoiceRepository.GetMaxRadif();
+                        Radif = unitOfWork.InvoiceRepository.GetMaxRadif();
                     }
                     else
                     {
-                        Max = InvoiceHeader.Radif;
+                        Radif = InvoiceHeader.Radif;
                     }
                 }
 
@@ -103,7 +103,7 @@ namespace ObtaRex.AddPages
                 long dIndatim = dateOffset.ToUnixTimeMilliseconds();
                 // The tax ID depends on the company ID, the serial from above and the converted
                 // issue date, so it has to run after the date correction.
-                string MyTaxIdId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, Max, sodoorInvoice);
+                string MyTaxIdId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, Radif, sodoorInvoice);
 
                 // Settlement kind 1 puts the whole amount net of both taxes into cash, kind 2 into
                 // credit, and any other value splits it using the cash figure typed in
@@ -138,7 +138,7 @@ namespace ObtaRex.AddPages
 
                 InvoiceHeader.TaxId = MyTaxIdId;
 
-                double SumPardakhtNaghd = 0;
+                double sumMaliatAzPardakht = 0;
                 // Each line gets its cash share in proportion to its amount over the discounted
                 // total, floored to a whole unit. Example: line 300, cash 500, discounted total
                 // 1,000 gives Naghd = 150. A discounted total of 0 makes these divisions yield
@@ -147,12 +147,12 @@ namespace ObtaRex.AddPages
                 {
                     item.Naghd = Math.Floor(item.SumMablagh * InvoiceHeader.SumNaghd / InvoiceHeader.SumMabBaadTakhfif);
                     item.SumMaliatAzPardakht = Math.Floor(item.MabMaliat * InvoiceHeader.SumNaghd / InvoiceHeader.SumMabBaadTakhfif);
-                    SumPardakhtNaghd += item.SumMaliatAzPardakht;
+                    sumMaliatAzPardakht += item.SumMaliatAzPardakht;
                 }
 
                 // The header's VAT-from-payment is the sum of the floored line values, so it never
                 // exceeds the line totals and can fall below VAT times cash over total.
-                InvoiceHeader.SumMaliatAzPardakht = Math.Floor(SumPardakhtNaghd);
+                InvoiceHeader.SumMaliatAzPardakht = Math.Floor(sumMaliatAzPardakht);
                 // The invoice number is left-padded with zeros to ten digits; an empty code
                 // becomes "0000000000".
                 string Code = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text)).ToString("D10");

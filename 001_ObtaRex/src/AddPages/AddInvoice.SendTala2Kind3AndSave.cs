@@ -58,18 +58,18 @@ namespace ObtaRex.AddPages
                 InvoiceHeader.Marja = cbxMarja.Text;
 
 
-            DateTime myDateTimePersian = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
+            DateTime dateSodoorMiladi = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
 
-            // This is milliseconds since the Unix epoch. It is turned back into a DateTime on line
-            // 65 only so the year check below can run on it.
-            long DateSodoorInvoicMiladi = new DateTimeOffset(myDateTimePersian).ToUnixTimeMilliseconds();
+            // This is milliseconds since the Unix epoch. It is turned back into a DateTime below
+            // only so the year check can run on it.
+            long unixDateSodoor = new DateTimeOffset(dateSodoorMiladi).ToUnixTimeMilliseconds();
 
             InvoiceHeader.DateSodoorInvoice = txtDate.Text;
-            InvoiceHeader.DateSodoorInvoiceMiladi = myDateTimePersian.ToString("yyyy/MM/dd HH:mm:ss");
+            InvoiceHeader.DateSodoorInvoiceMiladi = dateSodoorMiladi.ToString("yyyy/MM/dd HH:mm:ss");
             InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
             InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
             long DateIjadInvoiceMiladi = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
-            var DateSodoorInvoiceMiladi = DateTimeOffset.FromUnixTimeMilliseconds(DateSodoorInvoicMiladi).LocalDateTime;
+            var DateSodoorInvoiceMiladi = DateTimeOffset.FromUnixTimeMilliseconds(unixDateSodoor).LocalDateTime;
             // A year whose first digit is 1 (for example 1402) is taken to mean the text was not
             // turned into a Gregorian date, so it goes through ConvertToMiladi again; a year such
             // as 2024 starts with 2 and is left alone. Both the DateTime used for the tax ID and
@@ -77,7 +77,7 @@ namespace ObtaRex.AddPages
             if (DateSodoorInvoiceMiladi.Year.ToString().Substring(0, 1) == "1")
             {
                 DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(DateSodoorInvoiceMiladi);
-                InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(myDateTimePersian).ToString("yyyy/MM/dd HH:mm:ss");
+                InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(dateSodoorMiladi).ToString("yyyy/MM/dd HH:mm:ss");
             }
             // The issue time is sent in epoch milliseconds, built from the possibly corrected
             // date, so it always matches the date given to the tax ID generator.
@@ -321,20 +321,20 @@ namespace ObtaRex.AddPages
                 InvoiceHeader.Marja = cbxMarja.Text;
 
 
-            DateTime myDateTimePersian = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
+            DateTime dateSodoorMiladi = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
 
-            long DateSodoorInvoicMiladi = new DateTimeOffset(myDateTimePersian).ToUnixTimeMilliseconds();
+            long unixDateSodoor = new DateTimeOffset(dateSodoorMiladi).ToUnixTimeMilliseconds();
 
             InvoiceHeader.DateSodoorInvoice = txtDate.Text;
-            InvoiceHeader.DateSodoorInvoiceMiladi = myDateTimePersian.ToString("yyyy/MM/dd HH:mm:ss");
+            InvoiceHeader.DateSodoorInvoiceMiladi = dateSodoorMiladi.ToString("yyyy/MM/dd HH:mm:ss");
             InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
             InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
             long DateIjadInvoiceMiladi = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
-            var DateSodoorInvoiceMiladi = DateTimeOffset.FromUnixTimeMilliseconds(DateSodoorInvoicMiladi).LocalDateTime;
+            var DateSodoorInvoiceMiladi = DateTimeOffset.FromUnixTimeMilliseconds(unixDateSodoor).LocalDateTime;
             if (DateSodoorInvoiceMiladi.Year.ToString().Substring(0, 1) == "1")
             {
                 DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(DateSodoorInvoiceMiladi);
-                InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(myDateTimePersian).ToString("yyyy/MM/dd HH:mm:ss");
+                InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(dateSodoorMiladi).ToString("yyyy/MM/dd HH:mm:ss");
             }
             long DateSodoorInvoiceMiladi2 = new DateTimeOffset(DateSodoorInvoiceMiladi).ToUnixTimeMilliseconds();
 
