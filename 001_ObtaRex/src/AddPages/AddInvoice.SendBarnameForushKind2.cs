@@ -64,7 +64,7 @@ namespace ObtaRex.AddPages
                 InvoiceHeader.SumVaznKhales = double.Parse(txtSumVaznKhales.Text);
                 InvoiceHeader.ShomareNavgan = txtShomareNavgan.Text;
                 // The waybill type is the list position plus one: the first entry is sent as 1.
-                InvoiceHeader.NoeBarname = int.Parse((cbxNoeBarname.SelectedIndex).ToString())+1;
+                InvoiceHeader.NoeBarname = cbxNoeBarname.SelectedIndex+1;
                 // SelectedValue.ToString throws when nothing is chosen, which ends in the header
                 // error dialog.
                 InvoiceHeader.KeshvarMabda = cbxKeshvarMabda.SelectedValue.ToString();
@@ -113,7 +113,7 @@ namespace ObtaRex.AddPages
 
 
                 var tim = DateTimeOffset.FromUnixTimeMilliseconds(dateUnix).ToLocalTime();
-                var year = int.Parse(tim.DateTime.Year.ToString());
+                var year = tim.DateTime.Year;
                 // A year starting with "1" (e.g. 1402) means the text was read as a Shamsi year,
                 // so it is converted to Miladi. A year such as 2023 starts with "2" and is kept as
                 // it is.
@@ -135,7 +135,7 @@ namespace ObtaRex.AddPages
                 //-------------------------------------------------------------------------
 
                 var  newTaxId = (TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, Radif,
-                                        Convert.ToDateTime(tim.DateTime)));
+                                        tim.DateTime));
 
                 // Settlement value 1 is cash, 2 is credit, and anything else is treated as mixed
                 // (3).
@@ -498,7 +498,7 @@ namespace ObtaRex.AddPages
 
             
             var tim = DateTimeOffset.FromUnixTimeMilliseconds(dateUnix).ToLocalTime();
-            var year = int.Parse(tim.DateTime.Year.ToString());
+            var year = tim.DateTime.Year;
             // A year beginning with "1" is a Shamsi year still to be converted, e.g. 1402. A
             // Miladi year such as 2024 is kept.
             if(year.ToString().Substring(0,1)=="1")
@@ -517,7 +517,7 @@ namespace ObtaRex.AddPages
             //-------------------------------------------------------------------------
 
             var  newTaxId = (TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, Radif,
-                Convert.ToDateTime(tim.DateTime)));
+                tim.DateTime));
 
 
 

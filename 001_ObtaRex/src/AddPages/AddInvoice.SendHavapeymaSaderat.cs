@@ -94,9 +94,7 @@ namespace ObtaRex.AddPages
             InvoiceHeader.Tasvie = 1;
             InvoiceHeader.TaxId = TaxId;
             //-------گرد کردن عدد کل مالیات اسناد مکرر
-            double dd = 0;
-            var c1 = Math.Floor(dd);
-            InvoiceHeader.SumMaliatAzPardakht = c1;
+            InvoiceHeader.SumMaliatAzPardakht = 0;
             //-----------ساخت سرآمد صورت حساب-----------------
             string LNo = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text)).ToString("D10");
             // Each build step shows its own error dialog and returns, so nothing is sent or saved
@@ -323,10 +321,7 @@ namespace ObtaRex.AddPages
             InvoiceHeader.Tasvie = 1;
             InvoiceHeader.TaxId = TaxId;
             //-------گرد کردن عدد کل مالیات اسناد مکرر
-            double dd = 0;
-            var c1 = Math.Floor(dd);
-
-            InvoiceHeader.SumMaliatAzPardakht = c1;
+            InvoiceHeader.SumMaliatAzPardakht = 0;
             //-----------ساخت سرآمد صورت حساب-----------------
             string LNo = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text)).ToString("D10");
             // The customs declaration date is sent as whole days since the Unix epoch and stays 0
@@ -343,8 +338,8 @@ namespace ObtaRex.AddPages
                 }
                 kootazhDate = new DateTimeOffset(DateTime.SpecifyKind(MDATe, DateTimeKind.Utc)).ToUnixTimeSeconds();
                 // The seconds are divided into days; for example 1704067200 seconds gives 19723
-                // days. The division is done on longs, so it already truncates.
-                kootazhDate = (long)Math.Floor((decimal)(kootazhDate / 86400));
+                // days. The division is done on longs, so it truncates.
+                kootazhDate = kootazhDate / 86400;
             }
             InvoiceHeader.KootazhDate = txtKootazhDate.Text;
             InvoiceHeader.KootazhId = txtKootazhId.Text;

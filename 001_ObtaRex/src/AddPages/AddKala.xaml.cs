@@ -300,8 +300,8 @@ namespace ObtaRex.AddPages
         /// </summary>
         private void btnMinimize_Click(object sender, RoutedEventArgs e)
         {
-            double mainLeft = (double)Application.Current.MainWindow.Left;
-            double mainTop = (double)Application.Current.MainWindow.Top +
+            double mainLeft = Application.Current.MainWindow.Left;
+            double mainTop = Application.Current.MainWindow.Top +
                              Application.Current.MainWindow.ActualHeight;
 
             if (minimized)

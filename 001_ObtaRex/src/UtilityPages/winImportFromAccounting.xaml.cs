@@ -1168,7 +1168,6 @@ namespace ObtaRex.UtilityPages
                         // DateFormated gives the Persian date as text; it is turned into the
                         // Gregorian date the same way as the invoice date above.
                         UnixConvertDatePermanent = new DateTimeOffset(Utilities.ConvertToMiladiWithTimeText(cTarikhPardakht.ToString())).ToUnixTimeSeconds();
-                        UnixConvertDatePermanent = (long)Math.Floor((decimal)(UnixConvertDatePermanent));
                     }
 
                     var payDto = new PaymentDto()
