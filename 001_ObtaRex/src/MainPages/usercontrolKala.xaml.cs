@@ -213,8 +213,8 @@ namespace ObtaRex.MainPages
             {
                 using(UnitOfWork unitOfWork=new UnitOfWork(AppSetting.DbName))
                 {
-                    var invoices = new ObservableCollection<KalaViewModel.ForList>(unitOfWork.KalaRepository.GetByFilterForList(txtFilter.Text,skipRow, pageSize, filterStatus));
-                    datagridKala.ItemsSource = invoices;
+                    var kalaList = new ObservableCollection<KalaViewModel.ForList>(unitOfWork.KalaRepository.GetByFilterForList(txtFilter.Text,skipRow, pageSize, filterStatus));
+                    datagridKala.ItemsSource = kalaList;
 
                 }
             }
@@ -222,8 +222,8 @@ namespace ObtaRex.MainPages
             {
                 using (UnitOfWork unitOfWork = new UnitOfWork(AppSetting.DbName))
                 {
-                    var invoices = new ObservableCollection<KalaViewModel.ForList>(unitOfWork.KalaRepository.GetAllForList(skipRow,pageSize,filterStatus).ToList());
-                    datagridKala.ItemsSource = invoices;
+                    var kalaList = new ObservableCollection<KalaViewModel.ForList>(unitOfWork.KalaRepository.GetAllForList(skipRow,pageSize,filterStatus).ToList());
+                    datagridKala.ItemsSource = kalaList;
 
                 }
 

@@ -27,7 +27,7 @@ namespace ObtaRex.UtilityPages
         List<Models.InvoiceModel> InvoiceCopy = new List<Models.InvoiceModel>();
         //----------Variable---------//
         string CodeEghtesadiCompany, CodeShobeCompany, CodeGomrokEzharCompany, IdTaxCompany;
-        long MaxunixInvoice;
+        long MaxRadifInvoice;
         long MaxIdCustomer;
         long MaxIdKala;
         int MaxIdInvoiceDetail;
@@ -73,7 +73,7 @@ namespace ObtaRex.UtilityPages
                 // goods, invoices and detail lines take these values and increment them in memory,
                 // so ids assigned in one run follow one another without touching the database
                 // again.
-                MaxunixInvoice = dbAll.InvoiceRepository.GetMaxRadif();
+                MaxRadifInvoice = dbAll.InvoiceRepository.GetMaxRadif();
                 MaxIdCustomer = dbAll.CustomerRepository.GetMaxCode();
                 MaxIdKala = dbAll.KalaRepository.GetMaxCode();
                 MaxIdInvoiceDetail = dbAll.InvoiceDetailRepository.GetMaxCode();
@@ -760,7 +760,7 @@ namespace ObtaRex.UtilityPages
                     UnixConvertKootazhEzhar = (long)Math.Floor(((decimal)UnixConvertKootazhEzhar / 86400));
                 }
                 //Create New id Invoice
-                var taxId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(IdTaxCompany, MaxunixInvoice, testDate);
+                var taxId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(IdTaxCompany, MaxRadifInvoice, testDate);
                 //Create Code Invoice
                 var Radif = long.Parse(Utilities.ZeroIfEmpty(cIDFactor.ToString())).ToString("D10");
                 //----
@@ -881,7 +881,7 @@ namespace ObtaRex.UtilityPages
                 var nowModelInv = new Models.InvoiceModel()
                 {
                     ID = MaxIdInvoice,
-                    Radif = (int)MaxunixInvoice,
+                    Radif = (int)MaxRadifInvoice,
                     CustomerCode = idCustomerForInvoice,
                     Code = long.Parse(Utilities.ZeroIfEmpty(cIDFactor.ToString())),
                     Marja = "",
@@ -1221,7 +1221,7 @@ namespace ObtaRex.UtilityPages
             ListinvoicesDto.Add(nowInvoice);
             // The counter goes up even when a body or payment block failed above, so the
             // next invoice never reuses this invoice's tax-id counter.
-            MaxunixInvoice += 1;
+            MaxRadifInvoice += 1;
         }
         private static List<long> RemoveDuplicates(List<long> list)
         {

@@ -1542,9 +1542,9 @@ namespace ObtaRex.UtilityPages
                 List<KalaModel> kalaModel = new List<KalaModel>();
                 using (UnitOfWork context = new UnitOfWork(AppSetting.DbName))
                     kalaModel = context.KalaRepository.GetAll().ToList();
-                var customerCodeField = kalaModel.Select(x => x.Code.ToString());
+                var kalaCodeField = kalaModel.Select(x => x.Code.ToString());
                 var nonExistingCodeKala = dataSource.Select(d => d[cbxCodeKala.SelectedIndex - 1].ToString())
-                                                    .Where(x => !customerCodeField.Contains(x));
+                                                    .Where(x => !kalaCodeField.Contains(x));
 
                 if (nonExistingCodeKala.Any())
                 {
@@ -1649,8 +1649,8 @@ namespace ObtaRex.UtilityPages
                 List<KindParvazInvoiceModel> kindParvazInvoices = new List<KindParvazInvoiceModel>();
                 using (UnitOfWork context = new UnitOfWork(AppSetting.DbName))
                     kindParvazInvoices = context.KindParvazInvoiceRepository.GetAll().ToList();
-                var customerCodeField = kindParvazInvoices.Select(x => x.ID.ToString());
-                if (!dataSource.Select(d => d[cbxKindParvazInvoice.SelectedIndex - 1].ToString()).All(x => customerCodeField.Contains(x)))
+                var kindParvazIdField = kindParvazInvoices.Select(x => x.ID.ToString());
+                if (!dataSource.Select(d => d[cbxKindParvazInvoice.SelectedIndex - 1].ToString()).All(x => kindParvazIdField.Contains(x)))
                 {
                     winMessageDialog winMsg = new winMessageDialog(false, "خطا", "در ستون کد نوع پرواز کدی یافت شد که در نرم افزار وجود ندارد" + Environment.NewLine + "کد 1 : پرواز داخلی" + Environment.NewLine + "کد 2 : پرواز خارجی" + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error");
                     winMsg.ShowDialog();

@@ -364,12 +364,12 @@ namespace ObtaRex.UtilityPages
                         RowIndex++;
                     }
                     RowIndex = 1;
-                    List<VahedModel> kalas = [];
+                    List<VahedModel> vaheds = [];
                     using (UnitOfWork db = new(AppSetting.DbName))
                     {
-                        kalas = [.. db.VahedRepository.GetAll()];
+                        vaheds = [.. db.VahedRepository.GetAll()];
                     }
-                    var vahedCodeField = kalas.Select(x => x.ID.ToString());
+                    var vahedCodeField = vaheds.Select(x => x.ID.ToString());
                     // The same check applies to unit codes: each value must match the text of an
                     // existing unit ID. Both the wrong codes and the allowed codes are listed to
                     // the user.

@@ -198,8 +198,8 @@ namespace ObtaRex.UtilityPages
             }
             else
             {
-                bool nextEmpty = true;
-                bool perEmpty = true;
+                bool showStartDot = true;
+                bool showEndDot = true;
 
                 int middle = pageCount / 2;
 
@@ -214,12 +214,12 @@ namespace ObtaRex.UtilityPages
 
                 if (currentPage > minLast - 4)
                 {
-                    perEmpty = false;
+                    showEndDot = false;
                 }
 
                 if (currentPage < max + 4)
                 {
-                    nextEmpty = false;
+                    showStartDot = false;
                 }
 
                 if (currentPage <= max + 3)
@@ -251,7 +251,7 @@ namespace ObtaRex.UtilityPages
                     stkPagingButtons.Children.Add(button);
                 }
 
-                if (nextEmpty)
+                if (showStartDot)
                 {
                     var pagingTextBlock = new TextBlock
                     {
@@ -277,7 +277,7 @@ namespace ObtaRex.UtilityPages
                     stkPagingButtons.Children.Add(button);
                 }
 
-                if (perEmpty)
+                if (showEndDot)
                 {
                     var pagingTextBlock = new TextBlock
                     {
