@@ -244,8 +244,7 @@ namespace ObtaRex.MainPages
         /// </summary>
         private void PageButton_Click(object sender, RoutedEventArgs e)
         {
-            var pageButtonSender = ((Button)sender).Tag;
-            int selectedPage = (int)pageButtonSender;
+            int selectedPage = (int)((Button)sender).Tag;
             this.currentPage = selectedPage;
             var skip = (selectedPage - 1) * this.pageSize;
 

@@ -460,7 +460,7 @@ namespace ObtaRex.MainPages
                     // returns false, nothing further is shown here.
                     if (AppSetting.RequestTheToken())
                     {
-                        await DoSomethingAsync(invoiceSelected.RefrenceId);
+                        await InquireAndUpdateStatusAsync(invoiceSelected.RefrenceId);
                     }
                 }
                 else
@@ -535,12 +535,12 @@ namespace ObtaRex.MainPages
             }
 
             // The result is packed as "title;message;type;statusCode" and split on ';' by
-            // DoSomethingAsync, so none of the four fields may contain a semicolon or the parts
+            // InquireAndUpdateStatusAsync, so none of the four fields may contain a semicolon or the parts
             // will shift.
             return title + ';' + message + ';' + type + ';' + statusCode;
         }
 
-        public async Task DoSomethingAsync(string refid)
+        public async Task InquireAndUpdateStatusAsync(string refid)
         {
             var resultData = await GetInquiryResultAsync(refid);
             // The four parts map to dialog title, message, dialog type and the numeric status
@@ -553,8 +553,8 @@ namespace ObtaRex.MainPages
 
             using (var unitOfWork = new UnitOfWork(AppSetting.DbName))
             {
-                var xx = unitOfWork.InvoiceRepository.GetByRefrence(refid);
-                if (xx != null)
+                var storedInvoice = unitOfWork.InvoiceRepository.GetByRefrence(refid);
+                if (storedInvoice != null)
                 {
                     // When the reference is empty, the bulk UpdateStatusToFaild call is used
                     // instead of updating this one row.
@@ -565,15 +565,15 @@ namespace ObtaRex.MainPages
                     }
                     else
                     {
-                        xx.Status = int.Parse(data[3]);
-                        unitOfWork.InvoiceRepository.Update(xx);
+                        storedInvoice.Status = int.Parse(data[3]);
+                        unitOfWork.InvoiceRepository.Update(storedInvoice);
                         unitOfWork.InvoiceRepository.Save();
 
                     }
                     // The in-memory row is updated too, so the grid shows the new status without
                     // reloading the page. This expects the invoice to be on the page currently
                     // loaded.
-                    var invoice = listInvoice.First(rec => rec.ID == xx.ID);
+                    var invoice = listInvoice.First(rec => rec.ID == storedInvoice.ID);
                     invoice.Status = int.Parse(data[3]);
                     // There is no case 3 because the inquiry only yields 0, 1 or 2.
                     switch (int.Parse(data[3]))
@@ -709,7 +709,6 @@ namespace ObtaRex.MainPages
                         // Invoice[0] throws when nothing matches. The exception ends in the error
                         // dialog below, and no file is written.
                         var headerRow = ws.Cells[1, 1, 1, Invoice[0].GetType().GetProperties().Length];
-                        count = 1;
                         foreach (PropertyInfo prop in Invoice[0].GetType().GetProperties())
                         {
                             // Header cells use each property's display name. Data cells follow the
@@ -729,8 +728,8 @@ namespace ObtaRex.MainPages
                             count++;
                         }
                         //save our new workbook and we are done!
-                        string SellTax1 = Utilities.ConvertToShamsiText(DateTime.Now).Replace("/", "-").Replace(":", "-");
-                        p.SaveAs(new System.IO.FileInfo(System.IO.Path.Combine(path, "صورتحسابهای نرم افزار هشت " + SellTax1 + ".xlsx")));
+                        string fileDate = Utilities.ConvertToShamsiText(DateTime.Now).Replace("/", "-").Replace(":", "-");
+                        p.SaveAs(new System.IO.FileInfo(System.IO.Path.Combine(path, "صورتحسابهای نرم افزار هشت " + fileDate + ".xlsx")));
                     }
                     winMessageDialog win = new winMessageDialog(false, "عملیات موفق", "فایل اکسل با موفقیت در مسیر انتخابی ایجاد شد", "success");
                     win.ShowDialog();
@@ -777,7 +776,6 @@ namespace ObtaRex.MainPages
                         // The same rule applies as in the summary export: an empty detail result
                         // throws here and shows the error dialog.
                         var headerRow = ws.Cells[1, 1, 1, Invoice[0].GetType().GetProperties().Length];
-                        count = 1;
                         foreach (PropertyInfo prop in Invoice[0].GetType().GetProperties())
                         {
                             ws.Cells[1, count].Value = Utilities.GetDisplayName<InvoiceViewModel.ForExportExcelDetail>(Invoice[0], prop.Name);
@@ -796,8 +794,8 @@ namespace ObtaRex.MainPages
                         }
 
                         //save our new workbook and we are done!
-                        string SellTax1 = Utilities.ConvertToShamsiText(DateTime.Now).Replace("/", "-").Replace(":", "-");
-                        p.SaveAs(new System.IO.FileInfo(System.IO.Path.Combine(path, "جزئیات صورتحسابهای نرم افزار هشت " + SellTax1 + ".xlsx")));
+                        string fileDate = Utilities.ConvertToShamsiText(DateTime.Now).Replace("/", "-").Replace(":", "-");
+                        p.SaveAs(new System.IO.FileInfo(System.IO.Path.Combine(path, "جزئیات صورتحسابهای نرم افزار هشت " + fileDate + ".xlsx")));
                     }
                     winMessageDialog win = new winMessageDialog(false, "عملیات موفق", "فایل اکسل با موفقیت در مسیر انتخابی ایجاد شد", "success");
                     win.ShowDialog();
@@ -1420,8 +1418,7 @@ namespace ObtaRex.MainPages
                 StiReport stiReport = new StiReport();
                 string exePath = System.AppDomain.CurrentDomain.BaseDirectory;
 
-                string path = "";
-                path = System.IO.Path.Combine(exePath, "Prints\\InvoiceTax1.mrt");
+                string path = System.IO.Path.Combine(exePath, "Prints\\InvoiceTax1.mrt");
 
                 if (!File.Exists(path))
                 {

@@ -55,7 +55,7 @@ namespace ObtaRex.UtilityPages
             {
                 
                 System.Collections.Generic.List<InquiryResultModel> _inquiryResultModels = null;
-                if (!Utilities.IsDatePersia(int.Parse(txtYear.Text).ToString("0000") + "/" + _month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00")))
+                if (!Utilities.IsDatePersia(_dateIjad))
                 {
                     winMessageDialog mDialog = new winMessageDialog(false, "خطا", "تاریخ وارد شده نامعتبر است لطفا دوباره سعی کنید", "error");
                     mDialog.ShowDialog();

@@ -98,8 +98,6 @@ namespace ObtaRex.UtilityPages
                         break;
                     case "remote":
 
-                        filePath = Path.Combine(appPath, "RemoteDesk.zip");
-                        string desPath = Path.Combine(appPath, "");
                         if (File.Exists(filePath))
                         {
                             using (ZipFile zip = ZipFile.Read(filePath))
