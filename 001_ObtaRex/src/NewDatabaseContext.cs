@@ -837,10 +837,10 @@ namespace ObtaRex
             // the method does not run.
             foreach (var item in vaheds)
             {
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO Vahed (ID,VahedName) VALUES (@ID,@VahedName) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@VahedName", item.VahedName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO Vahed (ID,VahedName) VALUES (@ID,@VahedName) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@VahedName", item.VahedName);
+                insertCommand.ExecuteNonQuery();
             }
 
             // Goods kinds 1 to 5, referenced by Kala.Kind.
@@ -873,10 +873,10 @@ namespace ObtaRex
             
             foreach (var item in kindKala)
             {
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO KindKala (ID,KindName) VALUES (@ID,@KindName) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@KindName", item.KindName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO KindKala (ID,KindName) VALUES (@ID,@KindName) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@KindName", item.KindName);
+                insertCommand.ExecuteNonQuery();
             }
             // Shared active/inactive status used by Kala.Status and Customer.Status. ID 1 is
             // active and ID 0 is inactive, so 0 is a real value, not "unset".
@@ -893,10 +893,10 @@ namespace ObtaRex
             });
             foreach (var item in status)
             {
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO Status (ID,StatusName) VALUES (@ID,@StatusName) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@StatusName", item.StatusName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO Status (ID,StatusName) VALUES (@ID,@StatusName) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@StatusName", item.StatusName);
+                insertCommand.ExecuteNonQuery();
             }
             // Customer kinds 1 to 5, referenced by Customer.Kind.
             var kindCutomer = new List<KindCustomer>();
@@ -927,10 +927,10 @@ namespace ObtaRex
             });
             foreach (var item in kindCutomer)
             {
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO KindCustomer (ID,KindName) VALUES (@ID,@KindName) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@KindName", item.KindName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO KindCustomer (ID,KindName) VALUES (@ID,@KindName) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@KindName", item.KindName);
+                insertCommand.ExecuteNonQuery();
             }
 
             //kind invoice
@@ -953,10 +953,10 @@ namespace ObtaRex
             });
             foreach (var item in kindinvoice)
             {
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO KindInvoice (ID,KindName) VALUES (@ID,@KindName) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@KindName", item.KindName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO KindInvoice (ID,KindName) VALUES (@ID,@KindName) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@KindName", item.KindName);
+                insertCommand.ExecuteNonQuery();
             }
             //olgoo invoice
             var olgooinvoice = new List<OlgooInvoice>();
@@ -1034,12 +1034,12 @@ namespace ObtaRex
             {
                 // The column list order differs from the parameter order, but parameters are
                 // matched by name, so this works.
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO OlgooInvoice (ID,OlgooName,IDKind,Code) VALUES (@ID,@OlgooName,@IDKind,@Code) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@IDKind", item.IDKind);
-                command_4.Parameters.AddWithValue("@Code", item.Code);
-                command_4.Parameters.AddWithValue("@OlgooName", item.OlgooName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO OlgooInvoice (ID,OlgooName,IDKind,Code) VALUES (@ID,@OlgooName,@IDKind,@Code) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@IDKind", item.IDKind);
+                insertCommand.Parameters.AddWithValue("@Code", item.Code);
+                insertCommand.Parameters.AddWithValue("@OlgooName", item.OlgooName);
+                insertCommand.ExecuteNonQuery();
             }
             //mozoo
             var mozooinvoice = new List<MozooInvoice>();
@@ -1066,10 +1066,10 @@ namespace ObtaRex
             });
             foreach (var item in mozooinvoice)
             {
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO MozooInvoice (ID,MozooName) VALUES (@ID,@MozooName) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@MozooName", item.MozooName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO MozooInvoice (ID,MozooName) VALUES (@ID,@MozooName) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@MozooName", item.MozooName);
+                insertCommand.ExecuteNonQuery();
             }
             //kindtashvie
             var tasvieinvoice = new List<TasvieInvoice>();
@@ -1093,10 +1093,10 @@ namespace ObtaRex
             {
                 // The table column is KindTasvieName, while the seed class property is TasvieName.
                 // The parameter name follows the column.
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO KindTasvieInvoice (ID,KindTasvieName) VALUES (@ID,@KindTasvieName) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@KindTasvieName", item.TasvieName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO KindTasvieInvoice (ID,KindTasvieName) VALUES (@ID,@KindTasvieName) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@KindTasvieName", item.TasvieName);
+                insertCommand.ExecuteNonQuery();
             }
             //kindparvaz
             var pavazinvoice = new List<KindParvaz>();
@@ -1113,10 +1113,10 @@ namespace ObtaRex
             });
             foreach (var item in pavazinvoice)
             {
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO KindParvazInvoice (ID,ParvazName) VALUES (@ID,@ParvazName) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@ParvazName", item.ParvazName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO KindParvazInvoice (ID,ParvazName) VALUES (@ID,@ParvazName) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@ParvazName", item.ParvazName);
+                insertCommand.ExecuteNonQuery();
             }
             //kind pardakht
             var kindpardakhtinvoice = new List<KindPardakht>();
@@ -1163,10 +1163,10 @@ namespace ObtaRex
             });
             foreach (var item in kindpardakhtinvoice)
             {
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO KindPardakht (ID,KindName) VALUES (@ID,@KindName) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@KindName", item.KindName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO KindPardakht (ID,KindName) VALUES (@ID,@KindName) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@KindName", item.KindName);
+                insertCommand.ExecuteNonQuery();
             }
             //StatusInvoice
             var statusinvoice = new List<StatusInvoice>();
@@ -1195,10 +1195,10 @@ namespace ObtaRex
 
             foreach (var item in statusinvoice)
             {
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO StatusInvoice (ID,StatusName) VALUES (@ID,@StatusName) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@StatusName", item.StatusName);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO StatusInvoice (ID,StatusName) VALUES (@ID,@StatusName) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@StatusName", item.StatusName);
+                insertCommand.ExecuteNonQuery();
             }
             // Default settings as key/value text. invoice_Kind "1" matches KindInvoice ID 1, and
             // invoice_Olgoo "1" matches pattern Code 1. Values are stored as text, so readers must
@@ -1225,11 +1225,11 @@ namespace ObtaRex
 
             foreach (var item in setting)
             {
-                SQLiteCommand command_4 = new SQLiteCommand(@" INSERT INTO Setting (ID,Key,Value) VALUES (@ID,@Key,@Value) ", myConnection);
-                command_4.Parameters.AddWithValue("@ID", item.ID);
-                command_4.Parameters.AddWithValue("@Key", item.Key);
-                command_4.Parameters.AddWithValue("@Value", item.VAlue);
-                command_4.ExecuteNonQuery();
+                SQLiteCommand insertCommand = new SQLiteCommand(@" INSERT INTO Setting (ID,Key,Value) VALUES (@ID,@Key,@Value) ", myConnection);
+                insertCommand.Parameters.AddWithValue("@ID", item.ID);
+                insertCommand.Parameters.AddWithValue("@Key", item.Key);
+                insertCommand.Parameters.AddWithValue("@Value", item.VAlue);
+                insertCommand.ExecuteNonQuery();
             }
         }
     }

@@ -17,16 +17,16 @@ namespace ObtaRex.Models
         public List<CitiesModel> Cities { get; private set; }
 
         /// <summary>
-        /// The list is created before it is filled. LoadCountries calls Cities.Add directly, so
+        /// The list is created before it is filled. LoadCities calls Cities.Add directly, so
         /// reversing these two steps would throw a NullReferenceException on the first Add.
         /// </summary>
         public CitiesManager()
         {
             Cities = new List<CitiesModel>();
             // This runs once per instance, so a new manager rebuilds all entries. Calling
-            // LoadCountries a second time on the same instance would append every entry again and
+            // LoadCities a second time on the same instance would append every entry again and
             // duplicate all codes.
-            LoadCountries();
+            LoadCities();
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace ObtaRex.Models
         /// from "1" to "1561". As far as this list shows, each code occurs once, so the code is the
         /// field to match on when one exact entry is needed.
         /// </summary>
-        private void LoadCountries()
+        private void LoadCities()
         {
             // This is the first entry, so it sits at index 0 and holds the smallest code, "1". A
             // combo box bound to this list with no selection set would show no item rather than

@@ -511,7 +511,7 @@ namespace ObtaRex.Repository
         }
         public int GetCountForush()
         {
-            return _db.Invoice.Where(i=>i.Mozoo==1).Count();
+            return _db.Invoice.Where(i=>i.Mozoo==(int)Enums.IdMozooInvoice.Foroosh).Count();
         }
         /// <summary>
         /// Sums SumMabBaadTakhfif over invoices with status 2 and Mozoo Foroosh, Eslah or Bargasht,
@@ -558,7 +558,7 @@ namespace ObtaRex.Repository
         }
         public int GetCountEslah()
         {
-            return _db.Invoice.Where(i=>i.Mozoo==2).Count();
+            return _db.Invoice.Where(i=>i.Mozoo==(int)Enums.IdMozooInvoice.Eslah).Count();
         }
         public int GetCountEbtal()
         {
@@ -566,7 +566,7 @@ namespace ObtaRex.Repository
         }
         public int GetCountBargasht()
         {
-            return _db.Invoice.Where(i=>i.Mozoo==4).Count();
+            return _db.Invoice.Where(i=>i.Mozoo==(int)Enums.IdMozooInvoice.Bargasht).Count();
         }
         /// <summary>
         /// Only marks the invoice for removal. The row is deleted on Save. Returns false when the
