@@ -32,7 +32,7 @@ namespace ObtaRex
         public string IniReadValue(string Section, string Key, string DefaultValue)
         {
             StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, path);
+            GetPrivateProfileString(Section, Key, "", temp, 255, path);
             string value= temp.ToString();
             if (value == "" || value == null)
             {

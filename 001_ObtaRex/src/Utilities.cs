@@ -148,8 +148,6 @@ namespace ObtaRex
         public static bool CheckVersionForUpdate(string version)
         {
             Version thisAppVer = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-            string VerApp = string.Format("{0}.{1}.{2}.{3}", thisAppVer.Major, thisAppVer.Minor, thisAppVer.Build, thisAppVer.Revision);
-
             string[] tmp1 = version.Split('.');
             int[] current = { thisAppVer.Major, thisAppVer.Minor, thisAppVer.Build, thisAppVer.Revision };
             for (int i = 0; i < 4; i++)

@@ -15,7 +15,6 @@ namespace Updater
             // 3. หลังเเตกไฟล์เสร็จ ให้สั่งรันโปรแกรม
 
             string appPath = AppDomain.CurrentDomain.BaseDirectory;
-            string dirUpdates = AppDomain.CurrentDomain.BaseDirectory + @"UpdateFiles";
             string fullPathStr = Path.Combine(appPath, "UpdateFile.zip");
 
             if ((System.IO.File.Exists(fullPathStr)))

@@ -86,7 +86,7 @@ namespace ObtaRex.Repository
                     Status = cv.Status,
                     StatusName = cv.statusModel.StatusName
                 }).OrderByDescending(i => i.ID).Skip(skip).Take(take).ToList();
-            return result.ToList();
+            return result;
         }
         public IEnumerable<CustomerViewModel.ForExportExcel> GetAllForExportExcel()
         {
