@@ -71,6 +71,7 @@ namespace ObtaRex.Tests
                 Assert.Equal(7, repo.GetMaxCode());
                 Assert.Equal(2, repo.GetCount());
                 Assert.Equal(new long[] { 6 }, repo.GetByFilterForList("چا", 0, 10, -1).Select(k => k.Code));
+                Assert.Equal(new[] { 1, 1, 0 }, new[] { repo.GetCountByFilter("چا", -1), repo.GetCount(0), repo.GetCountByFilter("چا", 1) });
                 Assert.Equal("عدد", repo.GetAllForList(0, 10, 1).Single().VahedName);
                 Assert.Equal(new long[] { 5 }, repo.GetAllForInvoiceDetail().Select(k => k.Code));
                 Assert.Equal(9.5, repo.GetAllForExportExcel().First().NerkhArzesh);
@@ -102,6 +103,7 @@ namespace ObtaRex.Tests
                 Assert.Equal(2, repo.GetCount());
                 var added = repo.GetByDbName("Sample");
                 Assert.Equal("ABC123", repo.GetByFilter("ABC", 0, 10, 1).Single().IdTax);
+                Assert.Equal(new[] { 1, 0 }, new[] { repo.GetCountByFilter("ABC", -1), repo.GetCount(0) });
                 Assert.Equal("فعال", repo.GetAllForList(0, 10, -1).First().StatusName);
                 Assert.Equal("شرکت نمونه", repo.GetForPrint("Sample").CompanyName);
 

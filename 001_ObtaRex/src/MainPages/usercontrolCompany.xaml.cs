@@ -25,8 +25,8 @@ namespace ObtaRex.MainPages
     public partial class usercontrolCompany : UserControl
     {
         /// <summary>
-        /// Paging state for the grid. currentPage is 1-based, pageCount is derived from
-        /// CountAllCompany and pageSize, and filterStatus -1 means all, 1 active and 0 inactive, as
+        /// Paging state for the grid. currentPage is 1-based, pageCount is derived from the
+        /// number of companies the search and tab match and pageSize, and filterStatus -1 means all, 1 active and 0 inactive, as
         /// the three tab handlers set it.
         /// </summary>
         int pageSize = 20, currentPage = 1, pageCount = 1, CountAllCompany = 0, filterStatus =-1;
@@ -242,6 +242,7 @@ namespace ObtaRex.MainPages
                     // active/inactive tab also applies while searching.
                     var dataFilter = new ObservableCollection<CompanyViewModel.ForList>(work.CompanyRepository.GetByFilter(txtFilter.Text, skip, pageSize, filterStatus));
                     datagridCompany.ItemsSource = dataFilter;
+                    pageCount = (int)Math.Ceiling((double)work.CompanyRepository.GetCountByFilter(txtFilter.Text, filterStatus) / pageSize);
                 }
             }
             else
@@ -250,8 +251,12 @@ namespace ObtaRex.MainPages
                 {
                     var data = new ObservableCollection<CompanyViewModel.ForList>(work.CompanyRepository.GetAllForList(skip, pageSize, filterStatus).ToList());
                     datagridCompany.ItemsSource = data;
+                    pageCount = (int)Math.Ceiling((double)work.CompanyRepository.GetCount(filterStatus) / pageSize);
                 }
             }
+            // The pager and Next follow the rows this search and tab match. There is always one
+            // page, so ApplyFilter still finds the page-1 button after a search with no match.
+            pageCount = pageCount == 0 ? 1 : pageCount;
 
             // The buttons are rebuilt only when there is more than one page, so the selected style
             // follows currentPage.
@@ -585,8 +590,9 @@ namespace ObtaRex.MainPages
         private void tabAllCompany_Click(object sender, RoutedEventArgs e)
         {
             ChangeBackgroundTabButton(tabAllCompany);
-            // Reloads the current page with the new status without resetting currentPage.
+            // Each tab starts again at page 1, since the page count follows the tab.
             filterStatus = -1;
+            currentPage = 1;
 
             if (CountAllCompany > 0)
             {
@@ -599,6 +605,7 @@ namespace ObtaRex.MainPages
             ChangeBackgroundTabButton(tabActiveCompany);
             
             filterStatus = 1;
+            currentPage = 1;
 
             if (CountAllCompany > 0)
             {
@@ -611,6 +618,7 @@ namespace ObtaRex.MainPages
             ChangeBackgroundTabButton(tabDisableCompany);
 
             filterStatus = 0;
+            currentPage = 1;
 
             if (CountAllCompany > 0)
             {

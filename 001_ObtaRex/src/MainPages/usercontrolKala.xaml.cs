@@ -215,6 +215,7 @@ namespace ObtaRex.MainPages
                 {
                     var kalaList = new ObservableCollection<KalaViewModel.ForList>(unitOfWork.KalaRepository.GetByFilterForList(txtFilter.Text,skipRow, pageSize, filterStatus));
                     datagridKala.ItemsSource = kalaList;
+                    pageCount = (int)Math.Ceiling((double)unitOfWork.KalaRepository.GetCountByFilter(txtFilter.Text, filterStatus) / pageSize);
 
                 }
             }
@@ -224,10 +225,14 @@ namespace ObtaRex.MainPages
                 {
                     var kalaList = new ObservableCollection<KalaViewModel.ForList>(unitOfWork.KalaRepository.GetAllForList(skipRow,pageSize,filterStatus).ToList());
                     datagridKala.ItemsSource = kalaList;
+                    pageCount = (int)Math.Ceiling((double)unitOfWork.KalaRepository.GetCount(filterStatus) / pageSize);
 
                 }
 
             }
+            // The pager and Next follow the rows this search and tab match. There is always one
+            // page, so ApplyFilter still finds the page-1 button after a search with no match.
+            pageCount = pageCount == 0 ? 1 : pageCount;
 
             // When everything fits on one page, the pager is not rebuilt. The selected style then
             // stays on the button drawn earlier.
@@ -468,8 +473,8 @@ namespace ObtaRex.MainPages
             ChangeBackgroundTabButton(tabAllKala);
             // -1 means no status filter. The tab handlers use 1 for active and 0 for inactive.
             filterStatus = -1;
-            // The current page is kept when switching tabs. If the filtered list is shorter, that
-            // page can come back empty.
+            // Each tab starts again at page 1, since the page count follows the tab.
+            currentPage = 1;
             if (CountAllKala > 0)
             {
                 var pageButton = new Button();
@@ -482,6 +487,7 @@ namespace ObtaRex.MainPages
         {
             ChangeBackgroundTabButton(tabActiveKala);
             filterStatus = 1;
+            currentPage = 1;
             if (CountAllKala > 0)
             {
                 var pageButton = new Button();
@@ -494,6 +500,7 @@ namespace ObtaRex.MainPages
         {
             ChangeBackgroundTabButton(tabDisableKala);
             filterStatus = 0;
+            currentPage = 1;
             if (CountAllKala > 0)
             {
                 var pageButton = new Button();

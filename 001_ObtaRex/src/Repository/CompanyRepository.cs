@@ -118,6 +118,14 @@ namespace ObtaRex.Repository
         {
             return _db.Company.Count();
         }
+        public int GetCount(int status)
+        {
+            return _db.Company.Count(c => status != -1 ? c.Status == status : true);
+        }
+        public int GetCountByFilter(string filtertxt, int status)
+        {
+            return _db.Company.Count(c => (c.CompanyName.Contains(filtertxt) || c.IdTax.Contains(filtertxt) || c.CodeEghtesadi.Contains(filtertxt)) && (status != -1 ? c.Status == status : true));
+        }
 
         /// <summary>
         /// Only marks the entity as Deleted. An exception thrown while changing its state gives

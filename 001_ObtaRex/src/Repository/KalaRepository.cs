@@ -89,6 +89,15 @@ namespace ObtaRex.Repository
         {
             return _db.Kala.Count();
         }
+        public int GetCount(int status)
+        {
+            return _db.Kala.Count(k => status != -1 ? k.Status == status : true);
+        }
+        public int GetCountByFilter(string filtertxt, int status)
+        {
+            return _db.Kala.Count(k => (k.KalaName.Contains(filtertxt) || k.Code.ToString().Contains(filtertxt) || k.TaxId.Contains(filtertxt) || k.ID.ToString().Contains(filtertxt) || k.Barcode.Contains(filtertxt))
+            && (status != -1 ? k.Status == status : true));
+        }
         public bool Delete(KalaModel kala)
         {
             try
