@@ -51,10 +51,10 @@ namespace ObtaRex
 
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
-            int month = int.Parse(((System.Windows.Controls.ComboBoxItem)cbxMonth.SelectedItem).Tag.ToString());
-            string result = int.Parse(txtYear.Text).ToString("0000") + "/" + month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00") + " " + txtTime.Text + ":02";
             try
             {
+                int month = int.Parse(((System.Windows.Controls.ComboBoxItem)cbxMonth.SelectedItem).Tag.ToString());
+                string result = int.Parse(txtYear.Text).ToString("0000") + "/" + month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00") + " " + txtTime.Text + ":02";
                 if (!Utilities.IsDatePersia(int.Parse(txtYear.Text).ToString("0000") + "/" + (month).ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00")))
                 {
                     winMessageDialog win = new winMessageDialog(false, "خطا", "تاریخ وارد شده نامعتبر است لطفا دوباره سعی کنید", "error");

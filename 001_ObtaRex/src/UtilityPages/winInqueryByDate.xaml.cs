@@ -41,18 +41,17 @@ namespace ObtaRex.UtilityPages
         /// </summary>
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
-            // Parsing happens before the try block, so a missing month or non-numeric text throws
-            // here without a message.
-            int _month = int.Parse(((ComboBoxItem)cbxMonth.SelectedItem).Tag.ToString());
-            // The range key is yyyyMMdd, for example 1402/7/5 gives "14020705", and is used as
-            // both start and end.
-            string _rangeStart = int.Parse(txtYear.Text).ToString("0000") + _month.ToString("00") + int.Parse(txtDay.Text).ToString("00");
-            // The slash form, for example "1402/07/05", is used to look up invoices by creation
-            // date.
-            string _dateIjad = int.Parse(txtYear.Text).ToString("0000") + "/" + _month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00");
-
             try
             {
+                // A missing month or non-numeric text throws here and is shown by the catch below.
+                int _month = int.Parse(((ComboBoxItem)cbxMonth.SelectedItem).Tag.ToString());
+                // The range key is yyyyMMdd, for example 1402/7/5 gives "14020705", and is used as
+                // both start and end.
+                string _rangeStart = int.Parse(txtYear.Text).ToString("0000") + _month.ToString("00") + int.Parse(txtDay.Text).ToString("00");
+                // The slash form, for example "1402/07/05", is used to look up invoices by creation
+                // date.
+                string _dateIjad = int.Parse(txtYear.Text).ToString("0000") + "/" + _month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00");
+
                 
                 System.Collections.Generic.List<InquiryResultModel> _inquiryResultModels = null;
                 if (!Utilities.IsDatePersia(_dateIjad))
