@@ -39,6 +39,7 @@ namespace ObtaRex.Tests
                 Assert.Equal(2, repo.GetCount());
                 Assert.Equal("مینا احمدی", repo.GetById(11).CustomerName);
                 Assert.Equal(new long[] { 10 }, repo.GetByFilter("رضا", 0, 10, -1).Select(c => c.Code));
+                Assert.Equal(new[] { 1, 1 }, new[] { repo.GetCountByFilter("رضا", -1), repo.GetCount(0) });
                 Assert.Equal(new long[] { 11 }, repo.GetAllForList(0, 10, 0).Select(c => c.Code));
                 Assert.Equal("حقیقی", repo.GetAllForList(0, 10, 1).Single().KindName);
                 Assert.Single(repo.GetForInvoice());

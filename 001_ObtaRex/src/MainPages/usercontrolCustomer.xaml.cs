@@ -256,6 +256,7 @@ namespace ObtaRex.MainPages
                     // copy of the page.
                     var list = new ObservableCollection<CustomerViewModel.ForList>(unitOfWork.CustomerRepository.GetByFilter(this.txtFilter.Text, skip, this.pageSize, this.filterStatus));
                     this.datagridCustomer.ItemsSource = list;
+                    this.pageCount = (int)Math.Ceiling((double)unitOfWork.CustomerRepository.GetCountByFilter(this.txtFilter.Text, this.filterStatus) / (double)this.pageSize);
                 }
             }
             else
@@ -264,8 +265,12 @@ namespace ObtaRex.MainPages
                 {
                     var list = new ObservableCollection<CustomerViewModel.ForList>(unitOfWork.CustomerRepository.GetAllForList(skip, this.pageSize, this.filterStatus).ToList());
                     this.datagridCustomer.ItemsSource = list;
+                    this.pageCount = (int)Math.Ceiling((double)unitOfWork.CustomerRepository.GetCount(this.filterStatus) / (double)this.pageSize);
                 }
             }
+            // The pager and Next follow the rows this search and tab match. There is always one
+            // page, so ApplyFilter still finds the page-1 button after a search with no match.
+            this.pageCount = this.pageCount == 0 ? 1 : this.pageCount;
 
             // Rebuilt on every page change so the highlighted button and the middle block follow
             // currentPage.
@@ -538,10 +543,11 @@ namespace ObtaRex.MainPages
         {
             this.ChangeBackgroundTabButton(this.tabAllCustomer);
             this.filterStatus = -1;
+            // Each tab starts again at page 1, since the page count follows the tab.
+            this.currentPage = 1;
 
             if (this.CountAllCustomer > 0)
             {
-                // Switching tabs keeps the current page number and reloads it with the new status.
                 this.PageButton_Click(new Button { Tag = this.currentPage }, new RoutedEventArgs());
             }
         }
@@ -550,6 +556,7 @@ namespace ObtaRex.MainPages
         {
             this.ChangeBackgroundTabButton(this.tabActiveCustomer);
             this.filterStatus = 1;
+            this.currentPage = 1;
 
             if (this.CountAllCustomer > 0)
             {
@@ -561,6 +568,7 @@ namespace ObtaRex.MainPages
         {
             this.ChangeBackgroundTabButton(this.tabDisableCustomer);
             this.filterStatus = 0;
+            this.currentPage = 1;
 
             if (this.CountAllCustomer > 0)
             {

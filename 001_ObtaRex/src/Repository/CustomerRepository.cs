@@ -21,6 +21,14 @@ namespace ObtaRex.Repository
         {
             return _db.Customer.Count();
         }
+        public int GetCount(int status)
+        {
+            return _db.Customer.Count(c => status != -1 ? c.Status == status : true);
+        }
+        public int GetCountByFilter(string filtertxt, int status)
+        {
+            return _db.Customer.Count(c => (c.CustomerName.Contains(filtertxt) || c.ID.ToString().Contains(filtertxt) || c.CodeEghtesadi.Contains(filtertxt) || c.Code.ToString().Contains(filtertxt)) && (status != -1 ? c.Status == status : true));
+        }
         /// <summary>
         /// Only active customers with status 1 are offered for invoices. The query is deferred
         /// until enumerated.
