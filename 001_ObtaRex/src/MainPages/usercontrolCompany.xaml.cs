@@ -25,9 +25,9 @@ namespace ObtaRex.MainPages
     public partial class usercontrolCompany : UserControl
     {
         /// <summary>
-        /// Paging state for the grid. currentPage is 1-based, pageCount is derived from the
-        /// number of companies the search and tab match and pageSize, and filterStatus -1 means all, 1 active and 0 inactive, as
-        /// the three tab handlers set it.
+        /// Paging state for the grid. currentPage is 1-based, pageCount is derived from pageSize
+        /// and the number of companies the search and tab match, and filterStatus -1 means all, 1
+        /// active and 0 inactive, as the three tab handlers set it.
         /// </summary>
         int pageSize = 20, currentPage = 1, pageCount = 1, CountAllCompany = 0, filterStatus =-1;
         /// <summary>
